@@ -1,0 +1,6 @@
+public enum FBCallbackState
+{
+	FAIL,
+	SUCCESS,
+	ERROR,
+}

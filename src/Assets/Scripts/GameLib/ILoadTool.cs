@@ -1,0 +1,6 @@
+using System.IO;
+
+public interface ILoadTool
+{
+	void Read(BinaryReader reader);
+}

@@ -1,0 +1,6 @@
+using System.IO;
+
+public interface ISaveTool
+{
+	void Write(BinaryWriter writer);
+}

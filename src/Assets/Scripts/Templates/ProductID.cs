@@ -1,0 +1,6 @@
+public enum ProductID
+{
+	FewGems,
+	LotsOfGems,
+	Size
+}

@@ -1,0 +1,12 @@
+public enum ResourcePack
+{
+	Main,
+	Title,
+	Options,
+	Game,
+	Character,
+	Item,
+	Egg,
+	Interaction,
+	Size
+}

@@ -1,0 +1,7 @@
+public enum JCloudDataValueType 
+{
+	JCloudDataNull,
+	JCloudDataInt,
+	JCloudDataFloat,
+	JCloudDataString
+}

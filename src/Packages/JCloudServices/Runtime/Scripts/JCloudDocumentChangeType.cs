@@ -1,0 +1,6 @@
+public enum JCloudDocumentChangeType
+{
+	Added,
+	Changed,
+	Removed
+}

@@ -1,0 +1,5 @@
+public struct JCloudDocumentExternalChange
+{
+	public string path;
+	public JCloudDocumentChangeType change;
+}
