@@ -294,6 +294,7 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop = false;
         public bool mute = false;
+        public bool playOnAwake = true;
         public float time = 0f;
         private bool m_isPlaying = false;
 

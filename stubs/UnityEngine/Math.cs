@@ -105,6 +105,12 @@ namespace UnityEngine
 			return _Axis(0f, 1f, 0f, euler.y) * _Axis(1f, 0f, 0f, euler.x) * _Axis(0f, 0f, 1f, euler.z);
 		}
 
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			Vector3 n = axis * (1f / axis.magnitude);
+			return _Axis(n.x, n.y, n.z, angle);
+		}
+
 		public Vector3 eulerAngles
 		{
 			get

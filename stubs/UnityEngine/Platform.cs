@@ -1,5 +1,5 @@
 // Stands in for UnityEngine's platform services: Application, Screen, SystemInfo, PlayerPrefs, Debug, WWW,
-// TouchScreenKeyboard, LayerMask and the inspector attributes. Files live on the local disk; nothing goes on the network.
+// TouchScreenKeyboard, LayerMask, UnityException and the inspector attributes. Files live on the local disk; nothing goes on the network.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,12 +38,13 @@ namespace UnityEngine
 		// Set by Quit; the player loop stops when it sees it.
 		public static bool QuitRequested;
 
-		// The player sets this: it builds again the scene of that index, as the engine would load it.
+		// The player sets this: it builds again the scene of that index, as the engine would load it at the end of the frame.
 		public static Action<int> OnLoadLevel;
+		internal static int s_levelToLoad = -1;
 
 		public static void Quit() { QuitRequested = true; }
 
-		public static void LoadLevel(int index) { OnLoadLevel(index); }
+		public static void LoadLevel(int index) { s_levelToLoad = index; }
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
@@ -212,6 +213,8 @@ namespace UnityEngine
 
 		public static int NameToLayer(string layerName) { return Array.IndexOf(s_builtinLayers, layerName); }
 	}
+
+	public class UnityException : Exception { }
 
 	public class SerializeField : Attribute { }
 	public class HideInInspector : Attribute { }

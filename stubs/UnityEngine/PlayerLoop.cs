@@ -243,6 +243,14 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in behaviours)
                 if (!mb.m_isDestroyed && mb.enabled)
                     mb.CallMessage("OnPostRender");
+
+            int level = Application.s_levelToLoad;
+            Application.s_levelToLoad = -1;
+            if (level >= 0)
+            {
+                Reset();
+                Application.OnLoadLevel(level);
+            }
         }
 
         public static void Frames(int count)
@@ -339,14 +347,12 @@ namespace UnityEngine
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
-        /// <summary>Ends the world: destroys every object and clears Time, for a new start in the same process.</summary>
+        /// <summary>Ends the world: destroys every object, for a new start in the same process.</summary>
         public static void Reset()
         {
             foreach (GameObject root in GameObject.Roots.ToArray())
                 Object.Destroy(root);
             s_pending.Clear();
-            Time.time = Time.realtimeSinceStartup = 0f;
-            Time.frameCount = 0;
         }
     }
 }

@@ -82,6 +82,30 @@ public class GameParam
 		NONE
 	}
 
+	public enum Currency
+	{
+		COIN,
+		GEM
+	}
+
+	// Theme indexes, in the order of the themes' previews (Cafe1..Cafe11).
+	public enum CafeThemeNames
+	{
+		BEIGE_ONE,
+		BEIGE_TWO,
+		CREAM,
+		GREEN,
+		PINK,
+		TURQOISE,
+		BLUE,
+		BROWN,
+		RED_ONE,
+		RED_TWO,
+		ORANGE
+	}
+
+	public static bool IsWhiteDayEvent = false;
+
 	public static bool WillGiveStarterPack = true;
 
 	public static bool WillShowName = false;

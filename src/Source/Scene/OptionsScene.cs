@@ -1,5 +1,6 @@
 using UnityEngine;
 using PRIRORA.UI;
+using SVGImporter;
 
 public class OptionsScene : Scene
 {

@@ -170,7 +170,7 @@ public class GenericScene : Scene
 		
 		                                  this._OnPrevButtonPress ();
 	                                  });
-	                    m_cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
+	                    m_cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
 
 	                    Transform textTrans = cancelButtonTransform.FindChild("text");
 	                    MeshRenderer textMesh = textTrans.GetComponent<MeshRenderer>();
@@ -220,7 +220,7 @@ public class GenericScene : Scene
 
 	                                  this._OnOkButtonPress ();
                                   });
-                    m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
+                    m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
 
                     Transform textTrans2 = okButtonTransform.FindChild("text");
                     MeshRenderer textMesh2 = textTrans2.GetComponent<MeshRenderer>();
@@ -269,7 +269,7 @@ public class GenericScene : Scene
 					if(cancelButtonTransform != null) {
 						
 						m_cancelButton = UILib.AddDefaultButton (cancelButtonTransform, this._OnPrevButtonPress);
-	                    m_cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
+	                    m_cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
 
 	                    Transform textTrans = cancelButtonTransform.FindChild("text");
 	                    MeshRenderer textMesh = textTrans.GetComponent<MeshRenderer>();
@@ -312,7 +312,7 @@ public class GenericScene : Scene
 					}
 					
 					m_okButton = UILib.AddDefaultButton (okButtonTransform, this._OnOkButtonPress);
-                    m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
+                    m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
 
                     Transform textTrans2R = okButtonTransform.FindChild("text");
                     MeshRenderer textMesh2R = textTrans2R.GetComponent<MeshRenderer>();
@@ -354,7 +354,7 @@ public class GenericScene : Scene
 				// cancel button
 				if(cancelButtonTransform != null) {
 					UIButton cancelButton = UILib.AddDefaultButton (cancelButtonTransform, this._OnPrevButtonPress);
-                    cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
+                    cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
 
                     Transform textTrans = cancelButtonTransform.FindChild("text");
                     MeshRenderer textMesh = textTrans.GetComponent<MeshRenderer>();
@@ -382,7 +382,7 @@ public class GenericScene : Scene
 				UtilityLib.ChangeText(okButtonTransform.GetChild(0).GetChild(0), "Ok");
 				
 				m_okButton = UILib.AddDefaultButton (okButtonTransform, this._OnOkButtonPress);
-                m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
+                m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
 
                 Transform textTrans4 = okButtonTransform.FindChild("text");
                 MeshRenderer textMesh4 = textTrans4.GetComponent<MeshRenderer>();
@@ -426,7 +426,7 @@ public class GenericScene : Scene
 
 						this._OnExitScene();
 	                    });
-                    cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
+                    cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
 
                     Transform textTrans = cancelButtonTransform.FindChild("text");
                     MeshRenderer textMesh = textTrans.GetComponent<MeshRenderer>();
@@ -453,7 +453,7 @@ public class GenericScene : Scene
 				UtilityLib.ChangeText(okButtonTransform.GetChild(0).GetChild(0), "Ok");
 				
 				m_okButton = UILib.AddDefaultButton (okButtonTransform, this._OnOkButtonPress);
-                m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
+                m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
 
                 if(GameParam.CurrentTutorialState == GameParam.TutorialState.SUSPEND_GAME_TEXT) {
 					okButtonTransform.gameObject.SetActive(false);
@@ -472,7 +472,7 @@ public class GenericScene : Scene
 					UIButton cancelButton = UILib.AddDefaultButton (cancelButtonTransform, () => {
 	                                   this._OnExitScene();
                                    });
-                    cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
+                    cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
 
                     Transform textTrans = cancelButtonTransform.FindChild("text");
                     MeshRenderer textMesh = textTrans.GetComponent<MeshRenderer>();
@@ -538,7 +538,7 @@ public class GenericScene : Scene
 				}
 				
 				m_okButton = UILib.AddDefaultButton (okButtonTransform, this._OnOkButtonPress);
-                m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
+                m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
 				
 				if(GameParam.CurrentTutorialState == GameParam.TutorialState.SUSPEND_GAME_TEXT) {
 					okButtonTransform.gameObject.SetActive(false);
@@ -572,10 +572,10 @@ public class GenericScene : Scene
 				if(cancelButtonTransform != null) {
 					
 					var renderer = cancelButtonTransform.GetComponent<SVGImporter.SVGRenderer>();
-					renderer.vectorGraphics = (SVGAsset)ResourceLoader.GetResource(SVGAssetID.RedLongButton);
+					renderer.vectorGraphics = (SVGImporter.SVGAsset)ResourceLoader.GetResource(SVGAssetID.RedLongButton);
 					
 					UIButton cancelButton = UILib.AddDefaultButton (cancelButtonTransform, this._OnExitScene);
-                    cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.RedLongButtonPress));
+                    cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.RedLongButtonPress));
 
                     Transform textTrans = cancelButtonTransform.FindChild("text");
                     MeshRenderer textMesh = textTrans.GetComponent<MeshRenderer>();
@@ -597,7 +597,7 @@ public class GenericScene : Scene
 				// ok button
 				if(fbButtonTransform != null) {
 					UIButton okButton = UILib.AddDefaultButton (fbButtonTransform, this._OnOkButtonPress);
-                    okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.FBLongButtonPress));
+                    okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.FBLongButtonPress));
 
                     Transform textTrans = fbButtonTransform.FindChild("text");
                     MeshRenderer textMesh = textTrans.GetComponent<MeshRenderer>();
@@ -623,7 +623,7 @@ public class GenericScene : Scene
 				// cancel button
 				if(cancelButtonTransform != null) {
 					UIButton cancelButton = UILib.AddDefaultButton (cancelButtonTransform, this._OnExitScene);
-                    cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
+                    cancelButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
 
                     Transform textTrans = cancelButtonTransform.FindChild("text");
                     MeshRenderer textMesh = textTrans.GetComponent<MeshRenderer>();
@@ -654,7 +654,7 @@ public class GenericScene : Scene
 				UtilityLib.ChangeText(okButtonTransform.GetChild(0).GetChild(0), "Next");
 				
 				m_okButton = UILib.AddDefaultButton (okButtonTransform, this._OnNextButtonPress);
-                m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, (Sprite)ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
+                m_okButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
 				
 				if(GameParam.CurrentTutorialState == GameParam.TutorialState.SUSPEND_GAME_TEXT) {
 					okButtonTransform.gameObject.SetActive(false);

@@ -32,6 +32,7 @@ public enum PrefabID
 	GAME_START,
 	GameRoot,
 	BG1,
+	THEME1_ROOT = BG1,
 	BG2,
 	BG3,
 	BG4,

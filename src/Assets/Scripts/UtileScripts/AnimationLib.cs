@@ -10,7 +10,7 @@ public static class AnimationLib
 {
     #region PARTICLE ANIMATIONS
 
-    public static void AddSparkleAnimations(GameObject rootObj, float minSpeed, float maxSpeed)
+    public static void AddSparkleAnimations(GameObject rootObj, float minSpeed = 1f, float maxSpeed = 3f)
     {
         if (SceneManager.Instance == null)
             return;
@@ -492,7 +492,7 @@ public static class AnimationLib
     #endregion
 
     #region RELATED TO UI ANIMATIONS
-    public static AnimationBehavior CountAnimation(TextMesh tMesh, int source, int destination, float duration)
+    public static AnimationBehavior CountAnimation(TextMesh tMesh, int source, int destination, float duration = 1f)
     {
         if (SceneManager.Instance == null)
             return null;
@@ -684,7 +684,7 @@ public static class AnimationLib
         curScene.AnimationManager.AddAnimation(ab);
         return ab;
     }
-    public static AnimationBehavior FlickerColorAlpha(SVGImporter.SVGRenderer sRend, float speed)
+    public static AnimationBehavior FlickerColorAlpha(SVGImporter.SVGRenderer sRend, float speed = 7f)
     {
         if (SceneManager.Instance == null)
             return null;

@@ -2,7 +2,7 @@ using UnityEngine;
 using PRIRORA;
 using PRIRORA.UI;
 
-public class UtilityLib
+public static class UtilityLib
 {
 	// Manager
 	public static T CreateManager<T>(Manager parent, params System.Object[] param) where T : Manager, new()
@@ -87,7 +87,7 @@ public class UtilityLib
 		if (gameObj != null) gameObj.SetActive (isActive);
 	}
 
-	public static void SafeSetActive(Transform gameObj, bool isActive)
+	public static void SafeSetActive(this Transform gameObj, bool isActive)
 	{
 		if (gameObj != null) SafeSetActive(gameObj.gameObject, isActive);
 	}
@@ -97,7 +97,7 @@ public class UtilityLib
 		if (gObj != null) SetLossyScale(gObj.transform, newScale);
 	}
 
-	public static void SetLossyScale(Transform trans, Vector3 newScale)
+	public static void SetLossyScale(this Transform trans, Vector3 newScale)
 	{
 		if (trans == null) return;
 

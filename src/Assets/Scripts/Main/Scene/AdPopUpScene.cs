@@ -235,7 +235,7 @@ public class AdPopUpScene : Scene
                         }
                     }
 
-                    Transform t_prizeTrans = m_winPart.FindChild("ribbon/prizeIcon");
+                    t_prizeTrans = m_winPart.FindChild("ribbon/prizeIcon");
                     if (t_prizeTrans != null)
                     {
                         SVGImporter.SVGRenderer t_prizeRenderer = t_prizeTrans.GetComponent<SVGImporter.SVGRenderer>();

@@ -4,6 +4,7 @@ using PRIRORA.Security;
 public class ThemeScene : Scene
 {
 	private const int MAX_ITEMS_PER_PAGE = 4;
+	public const int MAX_THEMES_PER_PAGE = MAX_ITEMS_PER_PAGE;
 	private int MAX_PAGES = 2;
 	
 	private GameObject m_rootObj;
@@ -90,7 +91,7 @@ public class ThemeScene : Scene
 		{
 			PRIRORA.UI.UIButton bButton = UILib.AddDefaultButton(backTrans, _OnBackButtonPress);
 			bButton.SetAnimation(PRIRORA.UI.UIButton.HoverAnimTypes.SPRITE_SWAP, 
-				sPressed: ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
+				svgImage: ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
 		}
 		#endregion
 		
@@ -100,7 +101,7 @@ public class ThemeScene : Scene
 		{	
 			PRIRORA.UI.UIButton pButton = UILib.AddDefaultButton (prevTrans, _OnPrevButtonPress);
 			pButton.SetAnimation(PRIRORA.UI.UIButton.HoverAnimTypes.SPRITE_SWAP, 
-				sPressed: ResourceLoader.GetResource(SVGAssetID.ArrowButtonPress));
+				svgImage: ResourceLoader.GetResource(SVGAssetID.ArrowButtonPress));
 		}
 		
 		Transform nextTrans = m_rootObj.transform.FindChild("MIDDLE_CENTER/right arrow");
@@ -108,7 +109,7 @@ public class ThemeScene : Scene
 		{	
 			PRIRORA.UI.UIButton nButton = UILib.AddDefaultButton (nextTrans, _OnNextButtonPress);			
 			nButton.SetAnimation(PRIRORA.UI.UIButton.HoverAnimTypes.SPRITE_SWAP, 
-				sPressed: ResourceLoader.GetResource(SVGAssetID.ArrowButtonPress));
+				svgImage: ResourceLoader.GetResource(SVGAssetID.ArrowButtonPress));
 		}
 		#endregion
 		
@@ -181,7 +182,7 @@ public class ThemeScene : Scene
 				{
 					PRIRORA.UI.UIButton buyButton = UILib.AddDefaultButton(buyButtonTrans, _OnUnlockThemeButtonPress);
 					buyButton.SetAnimation(PRIRORA.UI.UIButton.HoverAnimTypes.SPRITE_SWAP,
-						sPressed: ResourceLoader.GetResource(SVGAssetID.RedLongButtonPress));
+						svgImage: ResourceLoader.GetResource(SVGAssetID.RedLongButtonPress));
 					
 					Transform textTrans = buyButtonTrans.FindChild("text");
 					MeshRenderer textMesh = textTrans.GetComponent<MeshRenderer>();
@@ -794,7 +795,7 @@ public class ThemeScene : Scene
 			{
 				PRIRORA.UI.UIButton cancelButton = UILib.AddDefaultButton(cancelButtonTrans, OnDeviceBackButtonPress);
 				cancelButton.SetAnimation(PRIRORA.UI.UIButton.HoverAnimTypes.SPRITE_SWAP, 
-					sPressed: ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
+					svgImage: ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
 				
 				Transform cancelTextTrans = cancelButtonTrans.FindChild("text");
 				MeshRenderer cancelTextMesh = cancelTextTrans.GetComponent<MeshRenderer>();
@@ -815,7 +816,7 @@ public class ThemeScene : Scene
 			{
 				m_buyButton = UILib.AddDefaultButton(buyButtonTrans, this._OnConfirmButtonPress);
 				m_buyButton.SetAnimation(PRIRORA.UI.UIButton.HoverAnimTypes.SPRITE_SWAP,
-					sPressed: ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
+					svgImage: ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
 					
 				Transform textTrans = buyButtonTrans.FindChild("text");
 				textTrans.localPosition = new Vector3(35.2f, 5.0f, 0.0f);

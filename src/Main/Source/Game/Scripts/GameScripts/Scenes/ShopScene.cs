@@ -416,7 +416,7 @@ public class ShopScene : Scene {
             // scroller position values are arbitrary and chose to fit scroll art
             m_scrollButton = 
                 new PRIRORA.UI.UIScrollerButton(i_scrollTrans, 0, 
-                    432 * Main.Instance.AspectScale.x);
+                    432 * Main.Instance.AspectScale.x, null);
             m_scrollButton.Segments = MAX_PAGES;
             m_scrollButton.ChangeSegmentDelegate = _OnGoToPage;
 
@@ -593,10 +593,10 @@ public class ShopScene : Scene {
                 }
             }
 
-            Transform popupTrans = m_themeObjRoot.FindChild("Theme Popup");
-            if(popupTrans != null)
+            Transform themePopupTrans = m_themeObjRoot.FindChild("Theme Popup");
+            if(themePopupTrans != null)
             {
-                m_themePopupObj = popupTrans.gameObject;
+                m_themePopupObj = themePopupTrans.gameObject;
                 m_themePopupObj.SetActive(false);
             }
             
@@ -2956,7 +2956,7 @@ public class ShopScene : Scene {
             {
                 GameParam.WillReset = false;
                 SoomlaIAPManager.Instance.PurchaseItem(ProductID.FewGems, null, _OnBuyFewGemsSuccess,
-                    _OnPurchaseFailed, _OnPurchaseFailed, _OnPurchaseFailed, _OnPurchaseFailed);
+                    () => _OnPurchaseFailed(), () => _OnPurchaseFailed(), _OnPurchaseFailed, () => _OnPurchaseFailed());
                 TransitionAnimationManager.CreateLoadingScreen();
             }
 
@@ -2968,7 +2968,7 @@ public class ShopScene : Scene {
             {
                 GameParam.WillReset = false;
                 SoomlaIAPManager.Instance.PurchaseItem(ProductID.LotsOfGems, null, _OnBuyManyGemsSuccess,
-                    _OnPurchaseFailed, _OnPurchaseFailed, _OnPurchaseFailed, _OnPurchaseFailed);
+                    () => _OnPurchaseFailed(), () => _OnPurchaseFailed(), _OnPurchaseFailed, () => _OnPurchaseFailed());
                 TransitionAnimationManager.CreateLoadingScreen();
             }
         } // _OnTryBuyManyGems

@@ -1,0 +1,106 @@
+// The Unity player's part: builds the startup scene that the engine would load, runs the stand-in's
+// frame loop, and reads the player's commands, one a line, from standard input (see README.md).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+public static class Player
+{
+    public static int Main(string[] args)
+    {
+        string data = args.Length > 1 && args[0] == "--data" ? args[1]
+            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NoticeMeSenpai");
+        Directory.CreateDirectory(data);
+        Application.persistentDataPath = data;
+        Application.OnLoadLevel = level => Start();
+        Start();
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 2);
+            string arg = words.Length > 1 ? words[1] : "";
+            Console.WriteLine("> " + line.Trim());
+            switch (words[0])
+            {
+                case "frames": PlayerLoop.Frames(int.Parse(arg)); break;
+                case "wait": PlayerLoop.Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+                case "tap": Tap(arg); break;
+                case "type": TouchScreenKeyboard.Type(arg); PlayerLoop.Frame(); break;
+                case "back": PlayerLoop.Back(); break;
+                case "pause": PlayerLoop.Pause(); PlayerLoop.Frame(); break;
+                case "resume": PlayerLoop.Resume(); PlayerLoop.Frame(); break;
+                case "show": Show(); break;
+                case "quit": PlayerLoop.Quit(); return 0;
+                case "": break;
+                default: Console.WriteLine("unknown command: " + words[0]); break;
+            }
+            if (Application.QuitRequested)
+                break;
+        }
+        PlayerLoop.Quit();
+        return 0;
+    }
+
+    /// <summary>The startup scene: a GameObject holding Main and TapHandler, and the camera holding UICamera.</summary>
+    public static void Start()
+    {
+        GameObject cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
+        cam.transform.position = new Vector3(0f, 0f, -10f);
+        cam.AddComponent<Camera>();
+        cam.AddComponent<PRIRORA.UI.UICamera>();
+
+        GameObject main = new GameObject("Main");
+        main.AddComponent<global::Main>();
+        main.AddComponent<TapHandler>();
+    }
+
+    private static void Tap(string path)
+    {
+        List<GameObject> found = PlayerLoop.FindAll(path);
+        if (found.Count == 1)
+            PlayerLoop.Tap(found[0]);
+        else if (found.Count == 0)
+            Console.WriteLine("tap: no active object ends with " + path);
+        else
+            foreach (GameObject go in found)
+                Console.WriteLine("tap: several: " + PlayerLoop.PathOf(go.transform));
+    }
+
+    // GetComponents, unlike GetComponent on a blank prefab, adds nothing.
+    private static T First<T>(Transform t) where T : class
+    {
+        T[] all = t.GetComponents<T>();
+        return all.Length > 0 ? all[0] : null;
+    }
+
+    /// <summary>The renderer's stand-in: the scene stack, then each active object that would draw.</summary>
+    private static void Show()
+    {
+        List<string> stack = new List<string>();
+        for (Manager s = SceneManager.Instance == null ? null : SceneManager.Instance.CurrentScene; s is Scene; s = s.Parent)
+            stack.Insert(0, s.GetType().Name);
+        Console.WriteLine("scenes: " + string.Join(" > ", stack));
+
+        foreach (GameObject root in GameObject.Roots.ToArray())
+        {
+            foreach (Transform t in root.GetComponentsInChildren<Transform>())
+            {
+                string what = null;
+                TextMesh text = First<TextMesh>(t);
+                SpriteRenderer sprite = First<SpriteRenderer>(t);
+                SVGImporter.SVGRenderer svg = First<SVGImporter.SVGRenderer>(t);
+                if (text != null)
+                    what = "text \"" + text.text.Replace("\n", "\\n") + "\"";
+                else if (sprite != null && sprite.enabled && sprite.sprite != null)
+                    what = "sprite " + sprite.sprite.name;
+                else if (svg != null && svg.enabled && svg.vectorGraphics != null)
+                    what = "svg " + svg.vectorGraphics.name;
+                if (what != null)
+                    Console.WriteLine("  " + PlayerLoop.PathOf(t) + ": " + what);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PRIRORA.GarriNo.Notify
+{
+	public class FBRequest
+	{
+		public string ID;
+	}
+}

@@ -1,0 +1,6 @@
+namespace PRIRORA.SocialPlatforms
+{
+    public enum AchievementID
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace PRIRORA.Ads
+{
+	// The kinds of ad that AdManager shows.
+	public enum AdType
+	{
+		Banner,
+		Interstitial,
+		RewardedVideo
+	}
+}

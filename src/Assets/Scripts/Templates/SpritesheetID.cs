@@ -1,0 +1,5 @@
+// Spritesheet IDs: no pack names one yet.
+public enum SpritesheetID
+{
+	Size
+}

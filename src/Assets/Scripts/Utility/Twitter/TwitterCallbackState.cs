@@ -1,0 +1,8 @@
+namespace Twitter
+{
+	public enum TwitterCallbackState
+	{
+		FAILED,
+		SUCCESS,
+	}
+}

@@ -1,0 +1,97 @@
+using UnityEngine;
+using PRIRORA.UI;
+
+/// <summary>
+/// The notes that the senpais leave: one page per senpai, his note shown once his interest passes questions.
+/// </summary>
+public class NotesScene : Scene
+{
+    private GameObject m_rootObj;
+    private int m_pageIndex;
+
+    protected override void _InitializeScene(params object[] param)
+    {
+        m_rootObj = ResourceLoader.GetResource(PrefabID.NotesRoot, true);
+        if (m_rootObj == null)
+        {
+            return;
+        }
+
+        UILib.AutoPositionOnScreen(m_rootObj);
+        UtilityLib.SetLossyScale(m_rootObj.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1.0f));
+
+        Transform backButton = m_rootObj.transform.FindChild("UPPER_LEFT/back button");
+        if (backButton != null)
+        {
+            UIButton button = UILib.AddDefaultButton(backButton, _OnExitScene);
+            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
+        }
+
+        Transform leftArrow = m_rootObj.transform.FindChild("MIDDLE_CENTER/left arrow");
+        if (leftArrow != null)
+        {
+            UIButton button = UILib.AddDefaultButton(leftArrow, () => _ShowPage(m_pageIndex - 1));
+            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.ArrowButtonPress));
+        }
+
+        Transform rightArrow = m_rootObj.transform.FindChild("MIDDLE_CENTER/right arrow");
+        if (rightArrow != null)
+        {
+            UIButton button = UILib.AddDefaultButton(rightArrow, () => _ShowPage(m_pageIndex + 1));
+            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.ArrowButtonPress));
+        }
+
+        _ShowPage(0);
+    }
+
+    protected override bool _HasInitializeScene()
+    {
+        if (m_rootObj == null)
+        {
+            return false;
+        }
+
+        if (TransitionAnimationManager.PreviousAnimation == TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN)
+        {
+            TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
+        }
+
+        return true;
+    }
+
+    public override void OnDeviceBackButtonPress()
+    {
+        _OnExitScene();
+    }
+
+    private void _ShowPage(int pageIndex)
+    {
+        m_pageIndex = (pageIndex + CharacterManager.MAX_NUM_SENPAI) % CharacterManager.MAX_NUM_SENPAI;
+        Character character = CharacterManager.Instance.GetCharacterFromIndex(m_pageIndex);
+        Transform noteTrans = m_rootObj.transform.FindChild("MIDDLE_CENTER/note");
+        bool isUnlocked = character.InterestLevel > (int)Character.InterestLevels.QUESTIONS;
+
+        UtilityLib.ChangeText(noteTrans.FindChild("name"), DataManager.Instance.IsSenpaiSeen(m_pageIndex) ? character.CharacterName : "???");
+        new UIText(noteTrans.FindChild("text")).SetText(isUnlocked ? GameParam.s_noteTexts[m_pageIndex]
+            : "Keep serving him to get his note.");
+        UtilityLib.ChangeText(m_rootObj.transform.FindChild("MIDDLE_CENTER/page number"),
+            (m_pageIndex + 1).ToString() + "/" + CharacterManager.MAX_NUM_SENPAI.ToString());
+    }
+
+    private void _OnExitScene()
+    {
+        UIManager.IsActive = false;
+        TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN, () =>
+        {
+            if (SceneManager.Instance != null)
+            {
+                SceneManager.Instance.ExitCurrentScene();
+            }
+        });
+
+        if (SoundManager.Instance != null)
+        {
+            SoundManager.Instance.PlaySFX(SoundManager.SfxID.Cancel);
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using UnityEngine;
+using PRIRORA.UI;
+
+/// <summary>
+/// Friend rewards, from the café menu: the player's ID to give to a friend, how the rewards work, and
+/// the code that redeems them.
+/// </summary>
+public class ReferralScene : Scene
+{
+    private GameObject m_rootObj;
+
+    protected override void _InitializeScene(params object[] param)
+    {
+        m_rootObj = Resources.Load<GameObject>("Prefabs/Referral Root");
+        if (m_rootObj == null)
+        {
+            return;
+        }
+
+        m_rootObj = Object.Instantiate(m_rootObj) as GameObject;
+        m_rootObj.transform.parent = Root.transform;
+
+        UILib.AutoPositionOnScreen(m_rootObj);
+        UtilityLib.SetLossyScale(m_rootObj.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1.0f));
+
+        UtilityLib.ChangeText(m_rootObj.transform.FindChild("MIDDLE_CENTER/id/text"), SystemInfo.deviceUniqueIdentifier);
+
+        Transform backButton = m_rootObj.transform.FindChild("UPPER_LEFT/back button");
+        if (backButton != null)
+        {
+            UIButton button = UILib.AddDefaultButton(backButton, _OnExitScene);
+            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
+        }
+
+        Transform infoButton = m_rootObj.transform.FindChild("MIDDLE_CENTER/info button");
+        if (infoButton != null)
+        {
+            UIButton button = UILib.AddDefaultButton(infoButton, () =>
+                SceneManager.Instance.SetCurrentSceneChild<GenericScene>(GenericScene.SetupType.REFERRAL_POPUP_ONE,
+                    "Friend Rewards", string.Empty));
+            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
+        }
+
+        Transform redeemButton = m_rootObj.transform.FindChild("MIDDLE_CENTER/redeem button");
+        if (redeemButton != null)
+        {
+            UIButton button = UILib.AddDefaultButton(redeemButton, () =>
+                SceneManager.Instance.SetCurrentSceneChild<GenericScene>(GenericScene.SetupType.REDEEM_CODE,
+                    "Redeem Code", "Enter your Friend\nReward Code:"));
+            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
+        }
+    }
+
+    protected override bool _HasInitializeScene()
+    {
+        if (m_rootObj == null)
+        {
+            return false;
+        }
+
+        if (TransitionAnimationManager.PreviousAnimation == TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN)
+        {
+            TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
+        }
+
+        return true;
+    }
+
+    public override void OnDeviceBackButtonPress()
+    {
+        _OnExitScene();
+    }
+
+    private void _OnExitScene()
+    {
+        UIManager.IsActive = false;
+        TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN, () =>
+        {
+            if (SceneManager.Instance != null)
+            {
+                SceneManager.Instance.ExitCurrentScene();
+            }
+        });
+
+        if (SoundManager.Instance != null)
+        {
+            SoundManager.Instance.PlaySFX(SoundManager.SfxID.Cancel);
+        }
+    }
+}
