@@ -13,7 +13,6 @@ public static class Player
             : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NoticeMeSenpai");
         Directory.CreateDirectory(data);
         Application.persistentDataPath = data;
-        Application.OnLoadLevel = level => Start();
         Start();
 
         string line;
@@ -46,6 +45,7 @@ public static class Player
     /// <summary>The startup scene: a GameObject holding Main and TapHandler, and the camera holding UICamera.</summary>
     public static void Start()
     {
+        Application.OnLoadLevel = level => Start();
         GameObject cam = new GameObject("Main Camera");
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0f, 0f, -10f);
@@ -77,7 +77,7 @@ public static class Player
     }
 
     /// <summary>The renderer's stand-in: the scene stack, then each active object that would draw.</summary>
-    private static void Show()
+    public static void Show()
     {
         List<string> stack = new List<string>();
         for (Manager s = SceneManager.Instance == null ? null : SceneManager.Instance.CurrentScene; s is Scene; s = s.Parent)

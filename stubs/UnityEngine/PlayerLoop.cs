@@ -57,7 +57,17 @@ namespace UnityEngine
             while (m_stack.Count > 0)
             {
                 IEnumerator top = m_stack.Peek();
-                if (!top.MoveNext())
+                bool hasNext;
+                try
+                {
+                    hasNext = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(e);
+                    break;
+                }
+                if (!hasNext)
                 {
                     m_stack.Pop();
                     continue;

@@ -34,7 +34,7 @@ INSERT INTO strings (S_id, val) VALUES
     (1, ''),    -- SCREEN_NAME
     (2, ''),    -- TOKEN
     (3, ''),    -- TOKEN_SECRET
-    (4, char(10, 10, 10, 10, 10)),  -- OWNER_NAME: five new lines = no name yet, the tutorial's marker
+    (4, ''),    -- OWNER_NAME: none yet; SaveToDevice sets the tutorial's marker (five new lines) when the tutorial waits for a restart
     (5, ''),    -- CAFE_NAME
     (6, ''),    -- DATE_TIME (time stamp; none yet)
     (7, ''),    -- LATEST_URL

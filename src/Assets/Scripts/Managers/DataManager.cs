@@ -93,6 +93,8 @@ public class DataManager : Manager
     private const int NAME_INDEX_NOT_SEEN = 4;
     private const int NAME_INDEX_SEEN = 0;
 
+    private const string TUTORIAL_OWNER_NAME = "\n\n\n\n\n";
+
     private const string IAP_RECORDS_FILE = "/IAPRecords.txt";
 
     // the promo codes: not in the first commit, none is made up; codes 0-3 are kept as used in
@@ -145,9 +147,52 @@ public class DataManager : Manager
         m_arrData.heartIntercationLastVisitCount = new int[MAX_SENPAI];
         m_arrData.charHeartSegments = new int[MAX_SENPAI];
 
+        if (m_arrData.logPayment == null)
+            _SetNewPlayerArrays();
+
         int[] lastLog = m_arrData.logPayment;
         DatabaseManager.Instance.LoadData(ref m_data, ref m_arrData);
         return m_arrData.logPayment != lastLog; // the log is read last
+    }
+
+    /// <summary>
+    /// A new player's cafe, album and senpais, as NMS.db starts them: what LoadData keeps when the
+    /// database stops the load before them (tutorial not done, owner name not the tutorial's marker).
+    /// </summary>
+    private void _SetNewPlayerArrays()
+    {
+        m_arrData.photoData = new byte[MAX_SENPAI][][];
+        m_arrData.actualSizes = new int[MAX_SENPAI][];
+        m_arrData.itemUseCounts = new int[MAX_SENPAI][];
+        for (int i = 0; i < MAX_SENPAI; ++i)
+        {
+            m_arrData.photoData[i] = new byte[20][];
+            m_arrData.actualSizes[i] = _Filled(20, -1);
+            m_arrData.itemUseCounts[i] = new int[70];
+        }
+        m_arrData.favPhotoIndex = _Filled(MAX_SENPAI * 2, -1);
+        m_arrData.nameIndex = _Filled(MAX_SENPAI, NAME_INDEX_NOT_SEEN);
+        m_arrData.visitCounts = new int[MAX_SENPAI];
+        m_arrData.charStates = new int[MAX_SENPAI];
+        m_arrData.charIntervals = new int[MAX_SENPAI];
+        m_arrData.coffeeCounts = new int[7];
+        m_arrData.itemCounts = new int[70];
+        m_arrData.costumeCounts = new int[190];
+        m_arrData.themeCounts = new int[11];
+        m_arrData.themeCounts[0] = 1;
+        m_arrData.areaItems = _Filled(14, -1);
+        m_arrData.areaChars = _Filled(14, -1);
+        m_arrData.logChars = _Filled(100, -1);
+        m_arrData.logItems = _Filled(100, -1);
+        m_arrData.logPayment = new int[100];
+    }
+
+    private static int[] _Filled(int length, int value)
+    {
+        int[] arr = new int[length];
+        for (int i = 0; i < length; ++i)
+            arr[i] = value;
+        return arr;
     }
 
     public object Get(DataID id, params object[] args)
@@ -224,6 +269,10 @@ public class DataManager : Manager
     public void SaveToDevice()
     {
         DatabaseManager db = DatabaseManager.Instance;
+        // the tutorial waits for a restart: its out-of-range owner name lets the next load pass the cafe
+        if (!m_data.hasDoneTutorial && GameParam.CurrentTutorialState == GameParam.TutorialState.SUSPEND_GAME_TEXT)
+            Save(DataID.PlayerName, TUTORIAL_OWNER_NAME);
+
         db.SetIntegerValue(DatabaseManager.IntBoolID.IS_BGM_ON, m_data.bgmOn);
         db.SetIntegerValue(DatabaseManager.IntBoolID.IS_SFX_ON, m_data.sfxOn);
         db.SetIntegerValue(DatabaseManager.IntBoolID.HAS_DONE_TUTORIAL, m_data.hasDoneTutorial);
