@@ -46,6 +46,7 @@ public static class Player
     public static void Start()
     {
         Application.OnLoadLevel = level => Start();
+        WWW.MapHost("game-news-feed.example", Path.Combine(AppContext.BaseDirectory, "NewsFeed"));
         GameObject cam = new GameObject("Main Camera");
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(0f, 0f, -10f);

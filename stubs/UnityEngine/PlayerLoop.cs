@@ -224,6 +224,7 @@ namespace UnityEngine
             Input.s_touches = new Touch[0];
             Input.s_mouseDown = Input.s_mouseUp = false;
             Input.s_keyDown = KeyCode.None;
+            Object.s_toDestroy = new List<Object>();
             if (s_pending.Count > 0)
                 s_pending.Dequeue()();
 
@@ -253,6 +254,11 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in behaviours)
                 if (!mb.m_isDestroyed && mb.enabled)
                     mb.CallMessage("OnPostRender");
+
+            List<Object> toDestroy = Object.s_toDestroy;
+            Object.s_toDestroy = null;
+            foreach (Object o in toDestroy)
+                Object.Destroy(o);
 
             int level = Application.s_levelToLoad;
             Application.s_levelToLoad = -1;

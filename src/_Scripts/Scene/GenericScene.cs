@@ -1146,20 +1146,20 @@ public class GenericScene : Scene
 		if(m_coinTextMesh != null) {
 			int cFrom = -1;
 			if(int.TryParse(m_coinTextMesh.text, out cFrom) && !isFirst) {
-				AnimationLib.CountAnimation(m_coinTextMesh, cFrom, Mathf.Clamp((int)DataManager.Instance.Get(DataManager.DataID.Coins), 0, GameParam.MAX_COINS), 1.0f);
+				AnimationLib.CountAnimation(m_coinTextMesh, cFrom, Mathf.Clamp((int)(PRIRORA.Security.SecureInt)DataManager.Instance.Get(DataManager.DataID.Coins), 0, GameParam.MAX_COINS), 1.0f);
 			}
 			else {
-				m_coinTextMesh.text = Mathf.Clamp((int)DataManager.Instance.Get(DataManager.DataID.Coins), 0, GameParam.MAX_COINS).ToString();
+				m_coinTextMesh.text = Mathf.Clamp((int)(PRIRORA.Security.SecureInt)DataManager.Instance.Get(DataManager.DataID.Coins), 0, GameParam.MAX_COINS).ToString();
 			}
 		}
 		
 		if(m_gemTextMesh != null) {
 			int gFrom = -1;
 			if(int.TryParse(m_gemTextMesh.text, out gFrom) && !isFirst) {
-				AnimationLib.CountAnimation(m_gemTextMesh, gFrom, Mathf.Clamp((int)DataManager.Instance.Get(DataManager.DataID.Gems), 0, GameParam.MAX_GEMS), 1.0f);
+				AnimationLib.CountAnimation(m_gemTextMesh, gFrom, Mathf.Clamp((int)(PRIRORA.Security.SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems), 0, GameParam.MAX_GEMS), 1.0f);
 			}
 			else {
-				m_gemTextMesh.text = Mathf.Clamp((int)DataManager.Instance.Get(DataManager.DataID.Gems), 0, GameParam.MAX_GEMS).ToString();
+				m_gemTextMesh.text = Mathf.Clamp((int)(PRIRORA.Security.SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems), 0, GameParam.MAX_GEMS).ToString();
 			}
 		}
 	}

@@ -313,16 +313,21 @@ public class DataManager : Manager
 
     #region Time Stamp
     /// <summary>
-    /// Records the time now; the first stamp of a new day counts one more day playing.
+    /// Records the time now; the first stamp of a new day counts one more day playing, and the news are checked.
     /// </summary>
     public void SetTimeStamp()
     {
+        // a clock set back keeps the later stamp: the game does not update until then (GameScene's popup)
+        if (IsTimeNegative())
+            return;
+
         System.DateTime now = System.DateTime.Now;
         if (GetRecordedTime().Date < now.Date)
         {
             m_data.daysPlaying++;
             DatabaseManager.Instance.SetIntegerValue(DatabaseManager.IntBoolID.DAYS_PLAYING, m_data.daysPlaying);
             GameParam.IsNewDayRewards = true;
+            GameParam.IsNewDayNews = true;
         }
         DatabaseManager.Instance.SetStringValue(DatabaseManager.StringID.DATE_TIME, now.ToString(CultureInfo.InvariantCulture));
     }

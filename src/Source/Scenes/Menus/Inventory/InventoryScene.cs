@@ -319,7 +319,7 @@ public class InventoryScene : Scene
         if (m_themeObjRoot != null)
         {
             m_themeObjs = new ThemeScene.ThemeUIObj[ThemeScene.MAX_THEMES_PER_PAGE];
-            for (int i = 0; i < MAX_ITEMS_PER_PAGE; i++)
+            for (int i = 0; i < ThemeScene.MAX_THEMES_PER_PAGE; i++)
             {
                 Transform currUIObj = m_themeObjRoot.FindChild(i.ToString());
                 if (currUIObj != null)

@@ -577,7 +577,7 @@ public class ShopScene : Scene {
         if(m_themeObjRoot != null)
         {
             m_themeObjs = new ThemeScene.ThemeUIObj[4];
-            for(int i = 0; i < 9; i++)
+            for(int i = 0; i < 4; i++)
             {
                 Transform t_imgTrans = m_themeObjRoot.FindChild(i.ToString());
                 if(t_imgTrans != null)
