@@ -251,6 +251,8 @@ public class SenpaiTests
         Assert.Equal("Friend Rewards", Game.Text("popup/title"));
         Assert.True(Game.Exists("popup/referral info/1"));
         Game.Tap("MIDDLE_CENTER/ok button", 30);
+        Assert.True(Game.Exists("popup/referral info 2"));
+        Game.Tap("MIDDLE_CENTER/ok button", 30);
 
         Game.Tap("MIDDLE_CENTER/redeem button", 30);
         Game.Tap("input root/input", 2);

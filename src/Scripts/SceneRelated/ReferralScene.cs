@@ -8,6 +8,7 @@ using PRIRORA.UI;
 public class ReferralScene : Scene
 {
     private GameObject m_rootObj;
+    private bool m_willShowRulesTwo = false;
 
     protected override void _InitializeScene(params object[] param)
     {
@@ -36,8 +37,11 @@ public class ReferralScene : Scene
         if (infoButton != null)
         {
             UIButton button = UILib.AddDefaultButton(infoButton, () =>
+            {
+                m_willShowRulesTwo = true;
                 SceneManager.Instance.SetCurrentSceneChild<GenericScene>(GenericScene.SetupType.REFERRAL_POPUP_ONE,
-                    "Friend Rewards", string.Empty));
+                    "Friend Rewards", string.Empty);
+            });
             button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
         }
 
@@ -64,6 +68,17 @@ public class ReferralScene : Scene
         }
 
         return true;
+    }
+
+    protected override void _UnpauseScene()
+    {
+        // the rules' "Next" leads to their second page
+        if (m_willShowRulesTwo)
+        {
+            m_willShowRulesTwo = false;
+            SceneManager.Instance.SetCurrentSceneChild<GenericScene>(GenericScene.SetupType.REFERRAL_POPUP_TWO,
+                "Friend Rewards", string.Empty);
+        }
     }
 
     public override void OnDeviceBackButtonPress()
