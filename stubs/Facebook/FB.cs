@@ -12,7 +12,7 @@ namespace Facebook
     public delegate void InitDelegate();
     public delegate void FacebookDelegate(FBResult result);
     public enum HttpMethod { GET, POST, DELETE }
-    public enum OGActionType { Send, AskFor, Turn }
+    public enum OGActionType { Send }
 }
 
 public class FBResult

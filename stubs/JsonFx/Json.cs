@@ -1,21 +1,7 @@
-// Stands in for JsonFx.Json, handing on to System.Text.Json. InventoryScene and Twitter.cs import the namespace.
-using System.Text.Json;
-
+// Stands in for JsonFx.Json: InventoryScene and Twitter.cs import the namespace and call nothing in it.
 namespace JsonFx.Json
 {
 	public static class JsonReader
 	{
-		public static T Deserialize<T>(string json)
-		{
-			return JsonSerializer.Deserialize<T>(json);
-		}
-	}
-
-	public static class JsonWriter
-	{
-		public static string Serialize(object value)
-		{
-			return JsonSerializer.Serialize(value);
-		}
 	}
 }

@@ -45,8 +45,6 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize = 0;
-        public float characterSize = 1f;
     }
 
     public class Texture : Object
@@ -59,7 +57,6 @@ namespace UnityEngine
     {
         ARGB32,
         RGBA32,
-        RGB24,
     }
 
     public class Texture2D : Texture
@@ -170,11 +167,6 @@ namespace UnityEngine
             get { return m_texture; }
         }
 
-        public Rect rect
-        {
-            get { return m_rect; }
-        }
-
         public Bounds bounds
         {
             get { return new Bounds(Vector3.zero, new Vector3(m_rect.width / m_pixelsPerUnit, m_rect.height / m_pixelsPerUnit, 0f)); }
@@ -194,17 +186,10 @@ namespace UnityEngine
     public class Material : Object
     {
         public Shader shader;
-        public Color color = Color.white;
 
         public Material(Shader shader)
         {
             this.shader = shader;
-        }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
         }
     }
 
@@ -261,26 +246,9 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1f;
-        private string m_state = "";
-
-        public string CurrentState
-        {
-            get { return m_state; }
-        }
 
         public void Play(string stateName)
         {
-            m_state = stateName;
-        }
-
-        public void Play(string stateName, int layer)
-        {
-            m_state = stateName;
-        }
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            m_state = stateName;
         }
     }
 
@@ -293,7 +261,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop = false;
-        public bool mute = false;
         public bool playOnAwake = true;
         public float time = 0f;
         private bool m_isPlaying = false;
@@ -322,7 +289,5 @@ namespace UnityEngine
 
     public class AudioListener : Behaviour
     {
-        public static float volume = 1f;
-        public static bool pause = false;
     }
 }

@@ -29,10 +29,6 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     public class Coroutine : YieldInstruction
     {
         internal readonly IEnumerator m_routine;
@@ -128,11 +124,6 @@ namespace UnityEngine
             get { return s_touches.Length; }
         }
 
-        public static Touch[] touches
-        {
-            get { return s_touches; }
-        }
-
         public static Touch GetTouch(int index)
         {
             return s_touches[index];
@@ -202,10 +193,6 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Object
         {
             return new T[] { Load<T>(path) };
-        }
-
-        public static void UnloadUnusedAssets()
-        {
         }
     }
 

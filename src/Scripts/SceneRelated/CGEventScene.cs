@@ -140,17 +140,7 @@ public class CGEventScene : Scene
 
     protected override bool _HasInitializeScene()
     {
-        if (m_rootObj == null)
-        {
-            return false;
-        }
-
-        if (TransitionAnimationManager.PreviousAnimation == TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN)
-        {
-            TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
-        }
-
-        return true;
+        return _HasLoadedRoot(m_rootObj);
     }
 
     public override void OnDeviceBackButtonPress()

@@ -23,7 +23,7 @@ public class NotesScene : Scene
         Transform backButton = m_rootObj.transform.FindChild("UPPER_LEFT/back button");
         if (backButton != null)
         {
-            UIButton button = UILib.AddDefaultButton(backButton, _OnExitScene);
+            UIButton button = UILib.AddDefaultButton(backButton, _ExitThroughBlack);
             button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
         }
 
@@ -46,22 +46,12 @@ public class NotesScene : Scene
 
     protected override bool _HasInitializeScene()
     {
-        if (m_rootObj == null)
-        {
-            return false;
-        }
-
-        if (TransitionAnimationManager.PreviousAnimation == TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN)
-        {
-            TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
-        }
-
-        return true;
+        return _HasLoadedRoot(m_rootObj);
     }
 
     public override void OnDeviceBackButtonPress()
     {
-        _OnExitScene();
+        _ExitThroughBlack();
     }
 
     private void _ShowPage(int pageIndex)
@@ -76,22 +66,5 @@ public class NotesScene : Scene
             : "Keep serving him to get his note.");
         UtilityLib.ChangeText(m_rootObj.transform.FindChild("MIDDLE_CENTER/page number"),
             (m_pageIndex + 1).ToString() + "/" + CharacterManager.MAX_NUM_SENPAI.ToString());
-    }
-
-    private void _OnExitScene()
-    {
-        UIManager.IsActive = false;
-        TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN, () =>
-        {
-            if (SceneManager.Instance != null)
-            {
-                SceneManager.Instance.ExitCurrentScene();
-            }
-        });
-
-        if (SoundManager.Instance != null)
-        {
-            SoundManager.Instance.PlaySFX(SoundManager.SfxID.Cancel);
-        }
     }
 }

@@ -29,7 +29,7 @@ public class ReferralScene : Scene
         Transform backButton = m_rootObj.transform.FindChild("UPPER_LEFT/back button");
         if (backButton != null)
         {
-            UIButton button = UILib.AddDefaultButton(backButton, _OnExitScene);
+            UIButton button = UILib.AddDefaultButton(backButton, _ExitThroughBlack);
             button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
         }
 
@@ -57,17 +57,7 @@ public class ReferralScene : Scene
 
     protected override bool _HasInitializeScene()
     {
-        if (m_rootObj == null)
-        {
-            return false;
-        }
-
-        if (TransitionAnimationManager.PreviousAnimation == TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN)
-        {
-            TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
-        }
-
-        return true;
+        return _HasLoadedRoot(m_rootObj);
     }
 
     protected override void _UnpauseScene()
@@ -83,23 +73,6 @@ public class ReferralScene : Scene
 
     public override void OnDeviceBackButtonPress()
     {
-        _OnExitScene();
-    }
-
-    private void _OnExitScene()
-    {
-        UIManager.IsActive = false;
-        TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN, () =>
-        {
-            if (SceneManager.Instance != null)
-            {
-                SceneManager.Instance.ExitCurrentScene();
-            }
-        });
-
-        if (SoundManager.Instance != null)
-        {
-            SoundManager.Instance.PlaySFX(SoundManager.SfxID.Cancel);
-        }
+        _ExitThroughBlack();
     }
 }

@@ -19,7 +19,7 @@ public class CGScene : Scene {
 
     Transform backButton = m_rootObj.transform.FindChild("UPPER_LEFT/back button");
     if (backButton != null) {
-      UIButton button = UILib.AddDefaultButton(backButton, _OnExitScene);
+      UIButton button = UILib.AddDefaultButton(backButton, _ExitThroughBlack);
       button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
     }
 
@@ -49,7 +49,7 @@ public class CGScene : Scene {
   }
 
   public override void OnDeviceBackButtonPress() {
-    _OnExitScene();
+    _ExitThroughBlack();
   }
 
   void _ShowPage(int pageIndex) {
@@ -76,19 +76,6 @@ public class CGScene : Scene {
         UtilityLib.ChangeSprite(slot.FindChild("image"), ResourceLoader.GetResource(isSecondCG
           ? CGEventScene.s_secondDateSprites[m_pageIndex] : CGEventScene.s_dateSprites[m_pageIndex][i]));
       }
-    }
-  }
-
-  void _OnExitScene() {
-    UIManager.IsActive = false;
-    TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN, delegate {
-      if (SceneManager.Instance != null) {
-        SceneManager.Instance.ExitCurrentScene();
-      }
-    });
-
-    if (SoundManager.Instance != null) {
-      SoundManager.Instance.PlaySFX(SoundManager.SfxID.Cancel);
     }
   }
 }

@@ -206,6 +206,5 @@ public enum SpriteID
 	TEA_Interaction_CG_Eyes,
 	YOUNG_Interaction_CG,
 	YOUNG_Interaction_CG_Eyes,
-	INTERACTION_END,
-	Size
+	INTERACTION_END
 }

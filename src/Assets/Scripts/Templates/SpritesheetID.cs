@@ -1,5 +1,4 @@
 // Spritesheet IDs: no pack names one yet.
 public enum SpritesheetID
 {
-	Size
 }

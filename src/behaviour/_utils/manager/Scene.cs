@@ -81,6 +81,40 @@ public abstract class Scene : Manager
     }
     #endregion
 
+    /// <summary>The senpai screens' end of loading: done once their root is up, fading in if they came in through black.</summary>
+    protected bool _HasLoadedRoot(GameObject rootObj)
+    {
+        if (rootObj == null)
+        {
+            return false;
+        }
+
+        if (TransitionAnimationManager.PreviousAnimation == TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN)
+        {
+            TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_OUT);
+        }
+
+        return true;
+    }
+
+    /// <summary>Leaves the screen through black, with the cancel sound.</summary>
+    protected void _ExitThroughBlack()
+    {
+        UIManager.IsActive = false;
+        TransitionAnimationManager.StartTransition(TransitionAnimationManager.TransitionTypes.BLACK_FADE_IN, () =>
+        {
+            if (SceneManager.Instance != null)
+            {
+                SceneManager.Instance.ExitCurrentScene();
+            }
+        });
+
+        if (SoundManager.Instance != null)
+        {
+            SoundManager.Instance.PlaySFX(SoundManager.SfxID.Cancel);
+        }
+    }
+
     protected abstract void _InitializeScene(params object[] param);
     protected abstract bool _HasInitializeScene();
     protected virtual void _UpdateScene(float dt) { }

@@ -3,8 +3,5 @@ namespace PRIRORA.Ads
 	// The kinds of ad that AdManager shows.
 	public enum AdType
 	{
-		Banner,
-		Interstitial,
-		RewardedVideo
 	}
 }
