@@ -223,6 +223,7 @@ public class EconomyTests
         Game.Tap("LOWER_RIGHT/ad button", 60);
         Assert.Equal(" View ad for coins?", Game.Text("askPart/prompt"));
         Game.Tap("watchButton", 30);
+        Assert.True(PRIRORA.Ads.AdManager.Instance.FinishedVideoAd);
         Game.Tap("winPart/okButton", 60);
 
         Assert.Equal(850, Coins);

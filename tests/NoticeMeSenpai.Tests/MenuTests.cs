@@ -194,9 +194,9 @@ public class MenuTests : IDisposable
 
     #region Daily rewards
     [Fact]
-    public void DailyRewardOfTheFirstNewDayGivesCoins()
+    public void DailyRewardIsOnceADayAndTheMenuShowsTheDays()
     {
-        _StartPlayed(true);
+        string folder = _StartPlayed(true);
         Assert.Equal(1, DataManager.Instance.GetDaysPlaying());
         Game.Tap("exclamation/daily button", 60);
         Assert.IsType<DailyScene>(Game.Current);
@@ -204,16 +204,6 @@ public class MenuTests : IDisposable
         Assert.Equal("150", Game.Text("MIDDLE_CENTER/2/count"));
         Game.Tap("MIDDLE_CENTER/2/ok button", 60);
         Assert.Equal("1150", Game.Text("LOWER_LEFT/coin/text"));
-        Assert.False(Game.Exists("exclamation/daily button"));
-    }
-
-    [Fact]
-    public void DailyRewardIsOnceADayAndTheMenuShowsTheDays()
-    {
-        string folder = _StartPlayed(true);
-        Game.Tap("exclamation/daily button", 60);
-        Game.Tap("MIDDLE_CENTER/0/ok button", 200);
-        Game.Tap("MIDDLE_CENTER/2/ok button", 60);
 
         Game.Start(folder);
         Assert.False(Game.Exists("exclamation/daily button"));

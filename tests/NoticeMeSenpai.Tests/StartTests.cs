@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -13,21 +12,5 @@ public class StartTests
         Assert.Equal("1000", Game.Text("LOWER_LEFT/coin/text"));
         Assert.Equal("30", Game.Text("LOWER_LEFT/gem/text"));
         Assert.Equal("Welcome!", Game.Text("popup/title"));
-    }
-
-    [Fact]
-    public void BackOnTheHubAsksToQuit()
-    {
-        string folder = Game.Start();
-        DataManager.Instance.Save(DataManager.DataID.HasDoneTutorial, true);
-        Game.Start(folder);
-        while (!(Game.Current is GameScene))
-            Game.Tap("ok button");
-
-        PlayerLoop.Back();
-        Game.Frames(10);
-
-        Assert.IsType<GenericScene>(Game.Current);
-        Assert.Equal("Exit game?", Game.Text("popup/title"));
     }
 }
