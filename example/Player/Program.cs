@@ -25,7 +25,8 @@ public static class Player
             {
                 case "frames": PlayerLoop.Frames(int.Parse(arg)); break;
                 case "wait": PlayerLoop.Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
-                case "tap": Tap(arg); break;
+                case "tap": Tap(Target(arg, "tap")); break;
+                case "drag": Drag(arg); break;
                 case "type": TouchScreenKeyboard.Type(arg); PlayerLoop.Frame(); break;
                 case "back": PlayerLoop.Back(); break;
                 case "pause": PlayerLoop.Pause(); PlayerLoop.Frame(); break;
@@ -58,16 +59,31 @@ public static class Player
         main.AddComponent<TapHandler>();
     }
 
-    private static void Tap(string path)
+    /// <summary>The one active object whose path ends with the path; says so when there is none or several.</summary>
+    private static GameObject Target(string path, string command)
     {
         List<GameObject> found = PlayerLoop.FindAll(path);
-        if (found.Count == 1)
-            PlayerLoop.Tap(found[0]);
-        else if (found.Count == 0)
-            Console.WriteLine("tap: no active object ends with " + path);
-        else
+        if (found.Count == 0)
+            Console.WriteLine(command + ": no active object ends with " + path);
+        else if (found.Count > 1)
             foreach (GameObject go in found)
-                Console.WriteLine("tap: several: " + PlayerLoop.PathOf(go.transform));
+                Console.WriteLine(command + ": several: " + PlayerLoop.PathOf(go.transform));
+        return found.Count == 1 ? found[0] : null;
+    }
+
+    private static void Tap(GameObject target)
+    {
+        if (target != null)
+            PlayerLoop.Tap(target);
+    }
+
+    /// <summary>`drag PATH N`: a finger rubbing over the object for N frames.</summary>
+    private static void Drag(string arg)
+    {
+        int at = arg.LastIndexOf(' ');
+        GameObject target = Target(arg.Substring(0, Math.Max(0, at)), "drag");
+        if (target != null)
+            PlayerLoop.Drag(target, int.Parse(arg.Substring(at + 1)));
     }
 
     // GetComponents, unlike GetComponent on a blank prefab, adds nothing.

@@ -270,26 +270,50 @@ namespace UnityEngine
         /// <summary>A touch (and mouse) down on the object's screen point, then up, over two frames.</summary>
         public static void Tap(GameObject target)
         {
-            Camera cam = Camera.main;
-            Vector3 p = cam == null ? target.transform.position : cam.WorldToScreenPoint(target.transform.position);
-            Vector2 pos = new Vector2(p.x, p.y);
+            Vector2 pos = _ScreenPoint(target);
             s_pending.Enqueue(() => _Touch(pos, TouchPhase.Began));
             Frame();
             s_pending.Enqueue(() => _Touch(pos, TouchPhase.Ended));
             Frame();
         }
 
-        private static void _Touch(Vector2 pos, TouchPhase phase)
+        /// <summary>A finger down on the object's screen point, rubbing over it for the frames given, then up.</summary>
+        public static void Drag(GameObject target, int frames)
+        {
+            Vector2 pos = _ScreenPoint(target), at = pos;
+            s_pending.Enqueue(() => _Touch(pos, TouchPhase.Began));
+            Frame();
+            for (int i = 0; i < frames; i++)
+            {
+                Vector2 from = at;
+                at = pos + new Vector2(i % 2 == 0 ? 6f : -6f, 0f);
+                Vector2 to = at;
+                s_pending.Enqueue(() => _Touch(to, TouchPhase.Moved, to - from));
+                Frame();
+            }
+            s_pending.Enqueue(() => _Touch(at, TouchPhase.Ended));
+            Frame();
+        }
+
+        private static Vector2 _ScreenPoint(GameObject target)
+        {
+            Camera cam = Camera.main;
+            Vector3 p = cam == null ? target.transform.position : cam.WorldToScreenPoint(target.transform.position);
+            return new Vector2(p.x, p.y);
+        }
+
+        private static void _Touch(Vector2 pos, TouchPhase phase, Vector2 delta = default(Vector2))
         {
             Touch t = new Touch();
             t.position = pos;
+            t.deltaPosition = delta;
             t.phase = phase;
             t.tapCount = 1;
             t.deltaTime = FixedDelta;
             Input.s_touches = new Touch[] { t };
             Input.mousePosition = new Vector3(pos.x, pos.y, 0f);
             Input.s_mouseDown = phase == TouchPhase.Began;
-            Input.s_mouseHeld = phase == TouchPhase.Began;
+            Input.s_mouseHeld = phase == TouchPhase.Began || phase == TouchPhase.Moved;
             Input.s_mouseUp = phase == TouchPhase.Ended;
         }
 

@@ -74,6 +74,49 @@ public class SenpaiTests
         Assert.False(PlayerPrefs.HasKey("hasLoveTutorial"));
     }
 
+    /// <summary>Opens the interaction with Shiro from the café and rubs the heart shown until its bar fills.</summary>
+    private static void _InteractAndRub()
+    {
+        Game.Tap("interaction button", 30);
+        Game.Tap("Character_Nerd/0", 30);
+        foreach (Transform heart in Game.Find("MIDDLE_CENTER/hearts_root").transform)
+            if (heart.gameObject.activeSelf)
+            {
+                PlayerLoop.Drag(heart.gameObject, 400);
+                break;
+            }
+        Game.Frames(90);
+    }
+
+    [Fact]
+    public void RubbingTheHeartFillsALevelAndTheLastBringsSuperLoveModeToRub()
+    {
+        _StartWithSenpai(25);
+        PlayerPrefs.SetInt("hasLoveTutorial", 1);
+        DataManager.Instance.SetSenpaiHeartSegments(SHIRO, 2);
+        _InteractAndRub();
+        Assert.Equal("Level 2 of 8", Game.Text("header/level/text"));
+        Assert.Equal(3, DataManager.Instance.GetSenpaiHeartSegments(SHIRO));
+        Game.Tap("LOWER_CENTER/text_space", 30);
+        Assert.IsType<GameScene>(Game.Current);
+
+        // a later visit, one segment from the last level: super love mode, rubbed at the bottom of the screen
+        DataManager.Instance.SetSenpaiHeartSegments(SHIRO, 20);
+        DataManager.Instance.SetSenpaiInteractionHeart(SHIRO, false);
+        DataManager.Instance.SetSenpaiLastVisitNum(SHIRO, 24);
+        _InteractAndRub();
+        Assert.Equal(21, DataManager.Instance.GetSenpaiHeartSegments(SHIRO));
+        Game.Frames(60);
+        Assert.Equal(DateTime.Today, DatabaseManager.Instance.GetCharTimeStamp(SHIRO).Date);
+        PlayerLoop.Drag(Game.Find("LOWER_CENTER/cg_spot"), 200);
+        Game.Frames(60);
+        Assert.EndsWith("you.", Game.Text("text_space/text")); // one of his three confessions
+        Game.Tap("LOWER_CENTER/cg_spot");
+        Assert.Equal(1, PlayerPrefs.GetInt("FirstSLM" + SHIRO));
+        Game.Tap("LOWER_CENTER/cg_spot", 30);
+        Assert.IsType<GameScene>(Game.Current);
+    }
+
     [Fact]
     public void SavedHeartsGiveTheLevelAndSuperLoveModeLastsWhileTalkedToDaily()
     {

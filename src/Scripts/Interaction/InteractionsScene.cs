@@ -2680,7 +2680,7 @@ public class InteractionsScene : Scene
 			}
 			if (!this.b_isReplayTutorial)
 			{
-				DataManager.Instance.SetSenpaiHeartSegments(this.m_senpaiIndex, this.m_heartBarFilled + this.m_filledHearts * 3);
+				DataManager.Instance.SetSenpaiHeartSegments(this.m_senpaiIndex, this.m_heartBarFilled % 3 + this.m_filledHearts * 3);
 				DataManager.Instance.SetSenpaiLastVisitNum(this.m_senpaiIndex, this.m_newVisitNum);
 			}
 			this.m_totalHeartPoints++;
