@@ -1,5 +1,5 @@
 // Stand-in for Unity's renderers, assets, colliders, camera, animator and audio components: plain
-// state holders that draw nothing and play no sound. See DESIGN.md, "The engine stand-in".
+// state holders that draw nothing and play no sound. See README.md, "Stand-ins".
 using System;
 using System.IO;
 using System.IO.Compression;

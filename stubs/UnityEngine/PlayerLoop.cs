@@ -1,5 +1,5 @@
 // Stand-in for Unity's frame loop: Time, Input, coroutines and Resources, and PlayerLoop, the small
-// class that the Unity player's part (example/Player) and the tests drive. See DESIGN.md.
+// class that the Unity player's part (example/Player) and the tests drive. See README.md.
 using System;
 using System.Collections;
 using System.Collections.Generic;
