@@ -77,13 +77,18 @@ public static class Player
             PlayerLoop.Tap(target);
     }
 
-    /// <summary>`drag PATH N`: a finger rubbing over the object for N frames.</summary>
+    /// <summary>`drag PATH N`: a finger rubbing over the object for N frames; `drag PATH N to PATH2`: moving to the other.</summary>
     private static void Drag(string arg)
     {
+        int toAt = arg.LastIndexOf(" to ");
+        GameObject to = toAt < 0 ? null : Target(arg.Substring(toAt + 4), "drag");
+        arg = toAt < 0 ? arg : arg.Substring(0, toAt);
         int at = arg.LastIndexOf(' ');
         GameObject target = Target(arg.Substring(0, Math.Max(0, at)), "drag");
-        if (target != null)
+        if (target != null && toAt < 0)
             PlayerLoop.Drag(target, int.Parse(arg.Substring(at + 1)));
+        else if (target != null && to != null)
+            PlayerLoop.Drag(target, int.Parse(arg.Substring(at + 1)), to);
     }
 
     // GetComponents, unlike GetComponent on a blank prefab, adds nothing.

@@ -295,6 +295,22 @@ namespace UnityEngine
             Frame();
         }
 
+        /// <summary>A finger down on the object's screen point, moving in equal steps to the other's over the frames given, then up there.</summary>
+        public static void Drag(GameObject target, int frames, GameObject to)
+        {
+            Vector2 pos = _ScreenPoint(target), end = _ScreenPoint(to), step = (end - pos) * (1f / frames);
+            s_pending.Enqueue(() => _Touch(pos, TouchPhase.Began));
+            Frame();
+            for (int i = 1; i <= frames; i++)
+            {
+                Vector2 at = pos + step * i;
+                s_pending.Enqueue(() => _Touch(at, TouchPhase.Moved, step));
+                Frame();
+            }
+            s_pending.Enqueue(() => _Touch(end, TouchPhase.Ended));
+            Frame();
+        }
+
         private static Vector2 _ScreenPoint(GameObject target)
         {
             Camera cam = Camera.main;

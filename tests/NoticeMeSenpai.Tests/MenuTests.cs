@@ -353,6 +353,14 @@ public class MenuTests : IDisposable
         Assert.Equal(2, DatabaseManager.Instance.GetIntegerValue(DatabaseManager.IntBoolID.EASTER_NONE_BLUE_PINK));
         Game.Tap("UPPER_LEFT/btn_egg_bunny_HUD", 60);
         Assert.True(Game.Exists("MIDDLE_CENTER/wipe_instruction"));
+        // the wipe: a finger across the egg, up the screen
+        PlayerLoop.Drag(Game.Find("MIDDLE_CENTER/egg_bunny_big"), 45, Game.Find("EggGameRoot/UPPER_RIGHT"));
+        Assert.Equal(1, PlayerPrefs.GetInt("hasWipedEgg"));
+        Assert.Equal(1, DatabaseManager.Instance.GetIntegerValue(DatabaseManager.IntBoolID.DAYS_EASTER_EVENT));
+        Game.Frames(90);
+        Assert.True(Game.Exists("MIDDLE_CENTER/take_care"));
+        Game.Tap("ok_btn_group/btn_blue_med_pressed");
+        Assert.IsType<GameScene>(Game.Current);
 
         // the wipe is a rub (moving touches): a later day, after the wipe, ends with the ok button
         DatabaseManager.Instance.SetIntegerValue(DatabaseManager.IntBoolID.DAYS_EASTER_EVENT, 1);

@@ -52,6 +52,38 @@ public class SenpaiTests
         Assert.True(Game.Exists("UPPER_CENTER/MakeDokiDoki"));
         Assert.False(Game.Exists("Interaction Root/UPPER_LEFT/back button"));
         Assert.Equal(12, Game.Find("MIDDLE_CENTER/hearts_root").transform.childCount);
+
+        // the tutorial to its end: rub the heart, three oks, the café special at 0 gems, the cake carried to his head
+        foreach (Transform heart in Game.Find("MIDDLE_CENTER/hearts_root").transform)
+            if (heart.gameObject.activeSelf)
+            {
+                PlayerLoop.Drag(heart.gameObject, 400);
+                break;
+            }
+        Game.Frames(90);
+        for (int i = 0; i < 3; i++)
+            Game.Tap("buttons/ok_pressed", 30);
+        Game.Tap("buttons/buy button", 30);
+        Assert.Equal("0", Game.Text("Popup/buy button/text"));
+        Game.Tap("Popup/buy button", 30);
+        PlayerLoop.Drag(Game.Find("cake/cake"), 90, Game.Find("senpai_spot/glow"));
+        Game.Frames(120);
+        Game.Tap("Complete/continue button", 60);
+        Game.Tap("Senpai Root/UPPER_LEFT/back button", 60);
+        Assert.IsType<GameScene>(Game.Current);
+        Assert.Equal(1, DataManager.Instance.GetSenpaiHeartSegments(SHIRO));
+
+        // a feed: the café special for 80 gems, carried to his head, fills a heart
+        DataManager.Instance.IncreaseGems(100);
+        Game.Tap("interaction button", 30);
+        Game.Tap("Character_Nerd/0", 30);
+        Game.Tap("buttons/buy button", 30);
+        Game.Tap("Popup/buy button", 30);
+        PlayerLoop.Drag(Game.Find("cake/cake"), 90, Game.Find("senpai_spot/glow"));
+        Game.Frames(120);
+        Assert.Equal("Level 2 of 8", Game.Text("header/level/text"));
+        Assert.Equal(4, DataManager.Instance.GetSenpaiHeartSegments(SHIRO));
+        Assert.Equal(50, (int)(PRIRORA.Security.SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems));
     }
 
     [Fact]
