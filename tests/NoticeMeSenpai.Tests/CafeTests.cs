@@ -67,11 +67,7 @@ public class CafeTests
 
         Assert.Equal(0, cafe.CoffeeSet[0].GetVolume(0));
         Assert.NotEmpty(cafe.SalesListArea);
-        Assert.All(cafe.SalesListArea, sale =>
-        {
-            Assert.Contains(sale.ItemInArea, _Senpai(sale.CharacterIndexInArea).ItemPreferences);
-            Assert.True(sale.CoinsInArea > 0 || sale.GemsInArea > 0);
-        });
+        Assert.All(cafe.SalesListArea, sale => Assert.Contains(sale.ItemInArea, _Senpai(sale.CharacterIndexInArea).ItemPreferences));
         int[] visits = CharacterManager.Instance.CharacterList.Select(c => c.VisitCount).ToArray();
         Assert.True(visits.Sum() >= cafe.SalesListArea.Count);
         string sales = string.Join(",", cafe.SalesListArea.Select(s => s.CharacterIndexInArea + ":" + s.CoinsInArea + ":" + s.GemsInArea));

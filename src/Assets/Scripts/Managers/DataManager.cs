@@ -529,7 +529,7 @@ public class DataManager : Manager
         List<Area> sales = new List<Area>();
         for (int i = 0; i < m_arrData.logPayment.Length; ++i)
         {
-            if (m_arrData.logPayment[i] == 0) continue;
+            if (m_arrData.logChars[i] == -1) continue; // an empty slot (a sale may pay nothing)
 
             Area sale = new Area();
             sale.CharacterIndexInArea = m_arrData.logChars[i];
