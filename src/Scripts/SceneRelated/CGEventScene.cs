@@ -93,8 +93,7 @@ public class CGEventScene : Scene
             return;
         }
 
-        UILib.AutoPositionOnScreen(m_rootObj);
-        UtilityLib.SetLossyScale(m_rootObj.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1.0f));
+        _SetUpRoot(m_rootObj);
 
         int charIndex = m_character.CharacterIndex;
         SpriteID cgSprite;
@@ -128,12 +127,7 @@ public class CGEventScene : Scene
 
         m_text = new UIText(m_rootObj.transform.FindChild("LOWER_CENTER/text box/text"));
 
-        Transform nextButton = m_rootObj.transform.FindChild("LOWER_CENTER/next button");
-        if (nextButton != null)
-        {
-            UIButton button = UILib.AddDefaultButton(nextButton, _OnNextButtonPress);
-            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.CGNextButtonPress));
-        }
+        _AddButton(m_rootObj, "LOWER_CENTER/next button", _OnNextButtonPress, SVGAssetID.CGNextButtonPress);
 
         _OnNextButtonPress();
     }

@@ -21,18 +21,12 @@ public class NoteEventScene : Scene
             return;
         }
 
-        UILib.AutoPositionOnScreen(m_rootObj);
-        UtilityLib.SetLossyScale(m_rootObj.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1.0f));
+        _SetUpRoot(m_rootObj);
 
         UtilityLib.ChangeText(m_rootObj.transform.FindChild("MIDDLE_CENTER/title"), "A note from\n" + m_character.CharacterName);
         new UIText(m_rootObj.transform.FindChild("MIDDLE_CENTER/text")).SetText(GameParam.s_noteTexts[m_character.CharacterIndex]);
 
-        Transform okButton = m_rootObj.transform.FindChild("MIDDLE_CENTER/ok button");
-        if (okButton != null)
-        {
-            UIButton button = UILib.AddDefaultButton(okButton, _OnExitScene);
-            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
-        }
+        _AddButton(m_rootObj, "MIDDLE_CENTER/ok button", _OnExitScene, SVGAssetID.BlueButtonPress);
     }
 
     protected override bool _HasInitializeScene()

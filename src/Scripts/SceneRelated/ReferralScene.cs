@@ -1,5 +1,4 @@
 using UnityEngine;
-using PRIRORA.UI;
 
 /// <summary>
 /// Friend rewards, from the café menu: the player's ID to give to a friend, how the rewards work, and
@@ -21,38 +20,22 @@ public class ReferralScene : Scene
         m_rootObj = Object.Instantiate(m_rootObj) as GameObject;
         m_rootObj.transform.parent = Root.transform;
 
-        UILib.AutoPositionOnScreen(m_rootObj);
-        UtilityLib.SetLossyScale(m_rootObj.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1.0f));
+        _SetUpRoot(m_rootObj);
 
         UtilityLib.ChangeText(m_rootObj.transform.FindChild("MIDDLE_CENTER/id/text"), SystemInfo.deviceUniqueIdentifier);
 
-        Transform backButton = m_rootObj.transform.FindChild("UPPER_LEFT/back button");
-        if (backButton != null)
-        {
-            UIButton button = UILib.AddDefaultButton(backButton, _ExitThroughBlack);
-            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
-        }
+        _AddButton(m_rootObj, "UPPER_LEFT/back button", _ExitThroughBlack, SVGAssetID.BackButtonPress);
 
-        Transform infoButton = m_rootObj.transform.FindChild("MIDDLE_CENTER/info button");
-        if (infoButton != null)
+        _AddButton(m_rootObj, "MIDDLE_CENTER/info button", () =>
         {
-            UIButton button = UILib.AddDefaultButton(infoButton, () =>
-            {
-                m_willShowRulesTwo = true;
-                SceneManager.Instance.SetCurrentSceneChild<GenericScene>(GenericScene.SetupType.REFERRAL_POPUP_ONE,
-                    "Friend Rewards", string.Empty);
-            });
-            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
-        }
+            m_willShowRulesTwo = true;
+            SceneManager.Instance.SetCurrentSceneChild<GenericScene>(GenericScene.SetupType.REFERRAL_POPUP_ONE,
+                "Friend Rewards", string.Empty);
+        }, SVGAssetID.BlueButtonPress);
 
-        Transform redeemButton = m_rootObj.transform.FindChild("MIDDLE_CENTER/redeem button");
-        if (redeemButton != null)
-        {
-            UIButton button = UILib.AddDefaultButton(redeemButton, () =>
-                SceneManager.Instance.SetCurrentSceneChild<GenericScene>(GenericScene.SetupType.REDEEM_CODE,
-                    "Redeem Code", "Enter your Friend\nReward Code:"));
-            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
-        }
+        _AddButton(m_rootObj, "MIDDLE_CENTER/redeem button", () =>
+            SceneManager.Instance.SetCurrentSceneChild<GenericScene>(GenericScene.SetupType.REDEEM_CODE,
+                "Redeem Code", "Enter your Friend\nReward Code:"), SVGAssetID.BlueButtonPress);
     }
 
     protected override bool _HasInitializeScene()

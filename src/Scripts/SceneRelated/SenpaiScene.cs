@@ -1,5 +1,4 @@
 using UnityEngine;
-using PRIRORA.UI;
 
 /// <summary>
 /// A senpai's profile: his name, visits, interest hearts and note; the arrows page through the senpais.
@@ -24,29 +23,11 @@ public class SenpaiScene : Scene
             return;
         }
 
-        UILib.AutoPositionOnScreen(m_rootObj);
-        UtilityLib.SetLossyScale(m_rootObj.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1.0f));
+        _SetUpRoot(m_rootObj);
 
-        Transform backButton = m_rootObj.transform.FindChild("UPPER_LEFT/back button");
-        if (backButton != null)
-        {
-            UIButton button = UILib.AddDefaultButton(backButton, _OnExitScene);
-            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
-        }
-
-        Transform leftArrow = m_rootObj.transform.FindChild("MIDDLE_CENTER/left arrow");
-        if (leftArrow != null)
-        {
-            UIButton button = UILib.AddDefaultButton(leftArrow, () => _ShowSenpai(m_charIndex - 1));
-            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.ArrowButtonPress));
-        }
-
-        Transform rightArrow = m_rootObj.transform.FindChild("MIDDLE_CENTER/right arrow");
-        if (rightArrow != null)
-        {
-            UIButton button = UILib.AddDefaultButton(rightArrow, () => _ShowSenpai(m_charIndex + 1));
-            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.ArrowButtonPress));
-        }
+        _AddButton(m_rootObj, "UPPER_LEFT/back button", _OnExitScene, SVGAssetID.BackButtonPress);
+        _AddButton(m_rootObj, "MIDDLE_CENTER/left arrow", () => _ShowSenpai(m_charIndex - 1), SVGAssetID.ArrowButtonPress);
+        _AddButton(m_rootObj, "MIDDLE_CENTER/right arrow", () => _ShowSenpai(m_charIndex + 1), SVGAssetID.ArrowButtonPress);
 
         _ShowSenpai(m_charIndex);
 

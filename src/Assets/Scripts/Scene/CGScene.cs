@@ -1,5 +1,4 @@
 using UnityEngine;
-using PRIRORA.UI;
 
 /// <summary>
 /// The CG album: one page per senpai, his dates' CGs shown once unlocked, an empty frame before.
@@ -14,26 +13,11 @@ public class CGScene : Scene {
       return;
     }
 
-    UILib.AutoPositionOnScreen(m_rootObj);
-    UtilityLib.SetLossyScale(m_rootObj.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1.0f));
+    _SetUpRoot(m_rootObj);
 
-    Transform backButton = m_rootObj.transform.FindChild("UPPER_LEFT/back button");
-    if (backButton != null) {
-      UIButton button = UILib.AddDefaultButton(backButton, _ExitThroughBlack);
-      button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
-    }
-
-    Transform leftArrow = m_rootObj.transform.FindChild("MIDDLE_CENTER/left arrow");
-    if (leftArrow != null) {
-      UIButton button = UILib.AddDefaultButton(leftArrow, () => _ShowPage(m_pageIndex - 1));
-      button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.ArrowButtonPress));
-    }
-
-    Transform rightArrow = m_rootObj.transform.FindChild("MIDDLE_CENTER/right arrow");
-    if (rightArrow != null) {
-      UIButton button = UILib.AddDefaultButton(rightArrow, () => _ShowPage(m_pageIndex + 1));
-      button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.ArrowButtonPress));
-    }
+    _AddButton(m_rootObj, "UPPER_LEFT/back button", _ExitThroughBlack, SVGAssetID.BackButtonPress);
+    _AddButton(m_rootObj, "MIDDLE_CENTER/left arrow", () => _ShowPage(m_pageIndex - 1), SVGAssetID.ArrowButtonPress);
+    _AddButton(m_rootObj, "MIDDLE_CENTER/right arrow", () => _ShowPage(m_pageIndex + 1), SVGAssetID.ArrowButtonPress);
 
     _ShowPage(0);
   }

@@ -97,6 +97,24 @@ public abstract class Scene : Manager
         return true;
     }
 
+    /// <summary>Places a screen's root on the screen and stretches its "bg" over it.</summary>
+    protected void _SetUpRoot(GameObject rootObj)
+    {
+        UILib.AutoPositionOnScreen(rootObj);
+        UtilityLib.SetLossyScale(rootObj.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1.0f));
+    }
+
+    /// <summary>A default button on the root's child at path, showing the pressed SVG while held; nothing when there is no such child.</summary>
+    protected void _AddButton(GameObject rootObj, string path, UIButton.ButtonDelegate deleg, SVGAssetID pressed)
+    {
+        Transform trans = rootObj.transform.FindChild(path);
+        if (trans != null)
+        {
+            UIButton button = UILib.AddDefaultButton(trans, deleg);
+            button.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(pressed));
+        }
+    }
+
     /// <summary>Leaves the screen through black, with the cancel sound.</summary>
     protected void _ExitThroughBlack()
     {
