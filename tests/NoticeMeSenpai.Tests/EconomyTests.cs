@@ -80,6 +80,18 @@ public class EconomyTests
             File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
         Game.Start(folder);
     }
+
+    private static void _OpenAdOffer()
+    {
+        Game.Tap("menu button", 30);
+        for (int i = 0; i < 30 && !Game.Exists("LOWER_RIGHT/ad button"); ++i)
+        {
+            Game.Tap("menu popup/UPPER_LEFT/back button", 30); // the offer shows on one opening in two
+            Game.Tap("menu button", 30);
+        }
+        Game.Tap("LOWER_RIGHT/ad button", 30);
+        Game.Tap("LOWER_RIGHT/ad button", 60);
+    }
     #endregion
 
     #region Jobs
@@ -210,18 +222,16 @@ public class EconomyTests
     }
 
     [Fact]
-    public void RewardedVideoOfTheAdOfferPaysCoins()
+    public void TheAdOfferPaysCoinsOnlyAfterTheRewardedVideo()
     {
         _StartAfterTutorial();
-        Game.Tap("menu button", 30);
-        for (int i = 0; i < 30 && !Game.Exists("LOWER_RIGHT/ad button"); ++i)
-        {
-            Game.Tap("menu popup/UPPER_LEFT/back button", 30); // the offer shows on one opening in two
-            Game.Tap("menu button", 30);
-        }
-        Game.Tap("LOWER_RIGHT/ad button", 30);
-        Game.Tap("LOWER_RIGHT/ad button", 60);
+        _OpenAdOffer();
         Assert.Equal(" View ad for coins?", Game.Text("askPart/prompt"));
+        Assert.False(Game.Exists("winPart/okButton")); // the prize shows after the video only
+        Game.Tap("askPart/cancel button", 60);
+        Assert.Equal(750, Coins);
+
+        _OpenAdOffer();
         Game.Tap("watchButton", 30);
         Assert.True(PRIRORA.Ads.AdManager.Instance.FinishedVideoAd);
         Game.Tap("winPart/okButton", 60);

@@ -198,6 +198,7 @@ public class MenuTests : IDisposable
     {
         string folder = _StartPlayed(true);
         Assert.Equal(1, DataManager.Instance.GetDaysPlaying());
+        Game.Start(folder);                      // not taken before a restart that day: still due
         Game.Tap("exclamation/daily button", 60);
         Assert.IsType<DailyScene>(Game.Current);
         Game.Tap("MIDDLE_CENTER/0/ok button", 200);
@@ -227,6 +228,28 @@ public class MenuTests : IDisposable
         Assert.Equal(2, DataManager.Instance.GetDaysPlaying());
         Assert.Equal("60", Game.Text("LOWER_LEFT/gem/text"));
     }
+
+    [Fact]
+    public void ABirthdaySoonOpensItsCountdownOnceADay()
+    {
+        // Jouga's birthday (May 30) two days from now: the test cannot set the clock
+        var birthdays = (System.Collections.Generic.Dictionary<int, DateTime>)typeof(Character)
+            .GetField("s_birthdays", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        DateTime real = birthdays[18];
+        birthdays[18] = DateTime.Today.AddDays(2);
+        try
+        {
+            string folder = _StartPlayed(true);
+            Assert.IsType<BirthdayScene>(Game.Current);
+            Assert.Equal("2 days left before\nJouga's Birthday!", Game.Text("ribbon/text"));
+            Game.Start(folder);
+            Assert.IsType<GameScene>(Game.Current);
+        }
+        finally
+        {
+            birthdays[18] = real;
+        }
+    }
     #endregion
 
     #region Announcements
@@ -234,7 +257,7 @@ public class MenuTests : IDisposable
     public void NewsOfANewDayLightTheMailAndShowTheFeedsImage()
     {
         WWW.MapHost("game-news-feed.example", Path.Combine(AppContext.BaseDirectory, "NewsFeed"));
-        _StartPlayed(true);
+        string folder = _StartPlayed(true);
         Game.Tap("UPPER_RIGHT/menu button");
         Assert.Equal("mail_new", Game.Find("news button").GetComponent<SVGImporter.SVGRenderer>().vectorGraphics.name);
         Game.Tap("news button", 90);
@@ -245,6 +268,12 @@ public class MenuTests : IDisposable
         PlayerLoop.Back();
         Game.Frames(10);
         Assert.Equal("mail", Game.Find("news button").GetComponent<SVGImporter.SVGRenderer>().vectorGraphics.name);
+
+        Game.Start(folder);                      // seen again on a later start of the day: still the latest
+        Game.Tap("UPPER_RIGHT/menu button");
+        Game.Tap("news button", 90);
+        Assert.Equal("http://game-news-feed.example/media/news_1002.png",
+            DatabaseManager.Instance.GetStringValue(DatabaseManager.StringID.LATEST_URL));
     }
 
     [Fact]
@@ -344,7 +373,7 @@ public class MenuTests : IDisposable
     }
 
     [Fact]
-    public void EggMinigameChoosesAnEggAndALaterDayEndsWithOk()
+    public void EggMinigameChoosesAnEggThatIsWipedOnceADay()
     {
         string folder = _StartPlayed();
         _Push<EggMinigameScene>();
@@ -362,15 +391,18 @@ public class MenuTests : IDisposable
         Game.Tap("ok_btn_group/btn_blue_med_pressed");
         Assert.IsType<GameScene>(Game.Current);
 
-        // the wipe is a rub (moving touches): a later day, after the wipe, ends with the ok button
-        DatabaseManager.Instance.SetIntegerValue(DatabaseManager.IntBoolID.DAYS_EASTER_EVENT, 1);
-        PlayerPrefs.SetInt("hasWipedEgg", 1);
-        PlayerPrefs.Save();
+        // the wipe is a rub (moving touches): later that day the egg ends with the ok button
         Game.Start(folder);
         _Push<EggMinigameScene>();
         Assert.Equal("Day 1 of 7", Game.Text("frame_header_small/text"));
         Game.Tap("ok_btn_group/btn_blue_med_pressed");
         Assert.IsType<GameScene>(Game.Current);
+
+        DatabaseManager.Instance.SetStringValue(DatabaseManager.StringID.DATE_TIME,
+            DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture));
+        Game.Start(folder);                      // the next day it is wiped again
+        _Push<EggMinigameScene>();
+        Assert.Equal("Day 2 of 7", Game.Text("frame_header_small/text"));
     }
 
     #endregion

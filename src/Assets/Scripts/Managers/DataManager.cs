@@ -328,6 +328,11 @@ public class DataManager : Manager
             DatabaseManager.Instance.SetIntegerValue(DatabaseManager.IntBoolID.DAYS_PLAYING, m_data.daysPlaying);
             GameParam.IsNewDayRewards = true;
             GameParam.IsNewDayNews = true;
+            // the day's reward, birthday notice and egg wipe are due again (the screens write 1 once done)
+            PlayerPrefs.SetInt("hasReceivedDaily", 0);
+            PlayerPrefs.SetInt("hasSeenBdayNotif", 0);
+            PlayerPrefs.SetInt("hasWipedEgg", 0);
+            PlayerPrefs.Save();
         }
         DatabaseManager.Instance.SetStringValue(DatabaseManager.StringID.DATE_TIME, now.ToString(CultureInfo.InvariantCulture));
     }

@@ -204,7 +204,7 @@ public class AnnouncementsScene : Scene
 				if(linkContain.Contains(JPG_FILE_FORMAT))
 					format = JPG_FILE_FORMAT;
 
-				imgURL = linkContain.Substring(0, linkContain.IndexOf("." + format + "\"")) + "." + format;
+				s_tumblrUrl = imgURL = linkContain.Substring(0, linkContain.IndexOf("." + format + "\"")) + "." + format;
 			}
 			catch(System.Exception error)
 			{
