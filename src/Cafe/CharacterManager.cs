@@ -7,35 +7,10 @@ using System.Collections.Generic;
 public class CharacterManager : Manager
 {
     #region Enums & Constant Values
-    // by character index (GameParam.s_noteTexts names them)
+    // character index of the senpai that the code names
     public enum SenpaiID
     {
-        S_SHIRO,
-        S_MINATO,
-        S_SHINOMIYA,
-        S_KUSAKABE,
-        S_RYUU,
-        S_AIKAWA,
-        S_KAORU,
-        S_ISUMI,
-        S_ITALIAN,
-        S_1U,
-        S_HAKAZE,
-        S_EUGEO,
-        S_HANADAGIN,
-        S_FUJOUSHI,
-        S_TSUKISHIMA,
-        S_SENDOU,
-        S_SUZUNA,
-        S_RITSU,
-        S_JOUGA,
-        S_MIZUSHIMA,
-        S_ROKUHARA,
-        S_HOKUTO,
-        S_HAZE,   // Katori
-        S_MUTSUMI,
-        S_SOUSUKE,
-        S_KEI,
+        S_HAZE = 22   // Katori
     }
 
     public const int MAX_NUM_SENPAI = 26;

@@ -1,11 +1,11 @@
 // Stands in for the Facebook Unity SDK (FB, FBResult, Facebook.HttpMethod, Facebook.OGActionType): a plain
 // sign-in stand-in. Init and Login succeed as a local player. What is posted (feed posts, photos, scores,
 // app requests) is kept in memory in FB.Posted, not sent; the Graph API answers from that local state only
-// (me, the app's scores, the requests sent to the player, no friends).
+// (the app's scores, the requests sent to the player, no friends).
 using System.Collections.Generic;
+using System.Text.Json;
 using UnityEngine;
 using Facebook;
-using Facebook.MiniJSON;
 
 namespace Facebook
 {
@@ -51,7 +51,7 @@ public static class FB
     {
         IsLoggedIn = true;
         UserId = "local_player";
-        callback(new FBResult { Text = Json.Serialize(new Dictionary<string, object> { { "is_logged_in", true }, { "user_id", UserId } }) });
+        callback(new FBResult { Text = JsonSerializer.Serialize(new Dictionary<string, object> { { "is_logged_in", true }, { "user_id", UserId } }) });
     }
 
     public static void Logout()
@@ -74,11 +74,9 @@ public static class FB
             answer = new Dictionary<string, object> { { "id", _Post(path, formData, image) } };
         else if (method == HttpMethod.DELETE)
             answer = Posted.RemoveAll(item => item.Fields["id"] == path) > 0 ? new Dictionary<string, object> { { "success", true } } : null;
-        else if (path == "me")
-            answer = new Dictionary<string, object> { { "id", UserId }, { "name", LOCAL_USER_NAME } };
         else if (path == AppId + "/scores")
             answer = new Dictionary<string, object> { { "data", _Scores() } };
-        else if (path == "me/friends" || path == "me/invitable_friends")
+        else if (path == "me/invitable_friends")
             answer = new Dictionary<string, object> { { "data", new List<object>() } };
         else if (path == "me/apprequests")
             answer = new Dictionary<string, object> { { "data", Posted.FindAll(item => item.Path == "apprequests" && System.Array.IndexOf(item.Fields["to"].Split(','), UserId) >= 0).ConvertAll(item => item.Fields) } };
@@ -91,7 +89,7 @@ public static class FB
         if (answer == null)
             callback(new FBResult { Error = "Unsupported request: " + method + " " + query });
         else
-            callback(new FBResult { Text = Json.Serialize(answer) });
+            callback(new FBResult { Text = JsonSerializer.Serialize(answer) });
     }
 
     public static void AppRequest(string message, OGActionType actionType, string objectId, string[] to, string data, string title, FacebookDelegate callback)
@@ -113,7 +111,7 @@ public static class FB
         }
         fields["to"] = string.Join(",", to);
         fields["from"] = UserId;
-        callback(new FBResult { Text = Json.Serialize(new Dictionary<string, object> { { "request", _Post("apprequests", fields, null) }, { "to", to } }) });
+        callback(new FBResult { Text = JsonSerializer.Serialize(new Dictionary<string, object> { { "request", _Post("apprequests", fields, null) }, { "to", to } }) });
     }
 
     private static string _Post(string path, Dictionary<string, string> formData, byte[] image)

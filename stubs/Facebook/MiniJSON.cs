@@ -1,4 +1,4 @@
-// Stands in for Facebook.MiniJSON.Json, the JSON reader and writer shipped with the Facebook SDK:
+// Stands in for Facebook.MiniJSON.Json, the JSON reader shipped with the Facebook SDK:
 // hands on to System.Text.Json. Objects read as Dictionary<string, object>, arrays as List<object>,
 // whole numbers as long, other numbers as double; text that is not JSON reads as null.
 using System.Collections.Generic;
@@ -21,11 +21,6 @@ namespace Facebook.MiniJSON
             {
                 return null;
             }
-        }
-
-        public static string Serialize(object obj)
-        {
-            return JsonSerializer.Serialize(obj);
         }
 
         private static object _ToObject(JsonElement e)

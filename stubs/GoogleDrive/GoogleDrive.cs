@@ -1,6 +1,6 @@
 // Replaces the Google Drive plugin (GoogleDrive, GoogleDrive.File, GetResult) with a small working one that keeps
-// the files of the app data folder in a local folder: GoogleDrive.LocalFolder (settable; by default
-// "GoogleDrive" under Application.persistentDataPath). Google's sign-in succeeds as the local user.
+// the files of the app data folder in a local folder: GoogleDrive.LocalFolder ("GoogleDrive" under
+// Application.persistentDataPath). Google's sign-in succeeds as the local user.
 // Each call is a coroutine whose last yielded value is its result (or an Exception), read by GetResult.
 using System;
 using System.Collections;
@@ -16,12 +16,9 @@ public class GoogleDrive
 		public string Title;
 	}
 
-	private static string s_localFolder = null;
-
 	public static string LocalFolder
 	{
-		get { return s_localFolder ?? Path.Combine(Application.persistentDataPath, "GoogleDrive"); }
-		set { s_localFolder = value; }
+		get { return Path.Combine(Application.persistentDataPath, "GoogleDrive"); }
 	}
 
 	public string ClientID { get; set; }

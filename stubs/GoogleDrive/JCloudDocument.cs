@@ -1,5 +1,5 @@
 // Replaces the iCloud document part of JCloud (JCloudDocument, JCloudDocumentOperation) with a small working one
-// that keeps the documents in a local folder: JCloudDocument.LocalFolder (settable; by default "iCloud" under
+// that keeps the documents in a local folder: JCloudDocument.LocalFolder ("iCloud" under
 // Application.persistentDataPath). Each operation is finished when returned.
 using System.IO;
 using UnityEngine;
@@ -13,12 +13,9 @@ public class JCloudDocumentOperation
 
 public static class JCloudDocument
 {
-	private static string s_localFolder = null;
-
 	public static string LocalFolder
 	{
-		get { return s_localFolder ?? Path.Combine(Application.persistentDataPath, "iCloud"); }
-		set { s_localFolder = value; }
+		get { return Path.Combine(Application.persistentDataPath, "iCloud"); }
 	}
 
 	public static JCloudDocumentOperation FileWriteAllBytes(string path, byte[] bytes)

@@ -10,9 +10,6 @@ namespace UnityEngine
     {
         public static float deltaTime = 0f;
         public static float time = 0f;
-        public static float realtimeSinceStartup = 0f;
-        public static float timeScale = 1f;
-        public static int frameCount = 0;
     }
 
     public class YieldInstruction
@@ -215,10 +212,8 @@ namespace UnityEngine
             if (s_pending.Count > 0)
                 s_pending.Dequeue()();
 
-            Time.deltaTime = FixedDelta * Time.timeScale;
+            Time.deltaTime = FixedDelta;
             Time.time += Time.deltaTime;
-            Time.realtimeSinceStartup += FixedDelta;
-            Time.frameCount++;
 
             List<MonoBehaviour> behaviours = _ActiveBehaviours();
             foreach (MonoBehaviour mb in behaviours)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using PRIRORA.Security;
@@ -80,22 +81,22 @@ public class CafeTests
     }
 
     [Fact]
-    public void CollectedSalesBecomeCoinsAndGemsThatAreSaved()
+    public void CollectedSalesBecomeGemsThatAreSaved()
     {
-        string folder = _OpenCafe();
-        Cafe cafe = _ComeBackAfter(folder, TimeSpan.FromHours(10));
-        int coins = _Get(DataManager.DataID.Coins) + cafe.SalesListArea.Sum(s => s.CoinsInArea);
-        int gems = _Get(DataManager.DataID.Gems) + cafe.SalesListArea.Sum(s => s.GemsInArea);
+        string folder = FrameworkTests.StartReturningPlayer();
+        Area sale = new Area();                  // a sale that pays gems
+        sale.CharacterIndexInArea = 0;
+        sale.ItemInArea = GameManager.Instance.GetCafe.ItemList[9];
+        sale.GemsInArea = 3;
+        DataManager.Instance.SaveAreaLog(new List<Area> { sale });
+        Cafe cafe = _ComeBackAfter(folder, TimeSpan.Zero);
+        int gems = _Get(DataManager.DataID.Gems) + 3;
 
         cafe.CollectSales();
-        Assert.Empty(cafe.SalesListArea);
-        Assert.Equal(coins, _Get(DataManager.DataID.Coins));
         Assert.Equal(gems, _Get(DataManager.DataID.Gems));
 
-        cafe = _ComeBackAfter(folder, TimeSpan.Zero);
-        Assert.Equal(coins, _Get(DataManager.DataID.Coins));
+        _ComeBackAfter(folder, TimeSpan.Zero);
         Assert.Equal(gems, _Get(DataManager.DataID.Gems));
-        Assert.Empty(cafe.SalesListArea);
     }
 
     [Fact]

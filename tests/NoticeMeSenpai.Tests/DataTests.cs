@@ -37,6 +37,8 @@ public class DataTests
         Assert.True((bool)DataManager.Instance.Get(DataManager.DataID.BGM_On));
         Assert.True((bool)DataManager.Instance.Get(DataManager.DataID.SFX_On));
         Assert.False((bool)DataManager.Instance.Get(DataManager.DataID.HasDoneTutorial));
+        Assert.IsType<GameScene>(Game.Current.Parent);
+        Assert.Equal("Welcome!", Game.Text("popup/title"));
     }
 
     [Fact]

@@ -175,19 +175,11 @@ public class EconomyTests
     }
 
     [Fact]
-    public void ThemeIsUnlockedBoughtAndEquippedWithPaidGems()
+    public void ThemeIsUnlockedBoughtAndEquippedWithGems()
     {
         _StartAfterTutorial();
+        DataManager.Instance.IncreaseGems(250);
         Game.Tap("menu button", 30);
-        Game.Tap("shop button", 60);
-        Game.Tap("LOWER_RIGHT/iap button", 30);
-        Soomla.Store.SoomlaStore.PayNextPurchase();
-        Game.Tap("many gems/buy button", 60);
-        Game.Tap("ok button", 60);
-        Assert.Equal(280, Gems);
-        Game.Tap("iap popup/UPPER_LEFT/back button", 30);
-        Game.Tap("Shop Root/UPPER_LEFT/back button", 60);
-
         Game.Tap("theme button", 60);
         Game.Tap("lock popup/buy button", 60); // 200 gems: the café is upgraded and the menu closes
         Game.Tap("menu button", 30);

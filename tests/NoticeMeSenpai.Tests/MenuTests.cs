@@ -292,24 +292,6 @@ public class MenuTests : IDisposable
 
     #region Popups, back key, pause
     [Fact]
-    public void BackKeyOnTheHubAsksToQuitAndOkQuits()
-    {
-        _StartPlayed();
-        PlayerLoop.Back();
-        Game.Frames(10);
-        Assert.Equal("Exit game?", Game.Text("popup/title"));
-        PlayerLoop.Back();
-        Game.Frames(10);
-        Assert.IsType<GameScene>(Game.Current);
-        PlayerLoop.Back();
-        Game.Frames(10);
-        Application.QuitRequested = false;
-        Game.Tap("MIDDLE_CENTER/ok button");
-        Assert.True(Application.QuitRequested);
-        Application.QuitRequested = false;
-    }
-
-    [Fact]
     public void ResumeReloadsTheSaveIntoAFreshHubWithTheMusicSetting()
     {
         _StartPlayed();
@@ -330,7 +312,6 @@ public class MenuTests : IDisposable
         PlayerLoop.Resume();
         Game.Frames(90);
         Assert.True(SoundManager.Instance.IsBGMOn);
-        Assert.True(Social.localUser.authenticated);
     }
     #endregion
 

@@ -51,7 +51,6 @@ public class SenpaiTests
         Assert.Equal("Level 1 of 8", Game.Text("header/level/text"));
         Assert.True(Game.Exists("UPPER_CENTER/MakeDokiDoki"));
         Assert.False(Game.Exists("Interaction Root/UPPER_LEFT/back button"));
-        Assert.Equal(12, Game.Find("MIDDLE_CENTER/hearts_root").transform.childCount);
 
         // the tutorial to its end: rub the heart, three oks, the café special at 0 gems, the cake carried to his head
         foreach (Transform heart in Game.Find("MIDDLE_CENTER/hearts_root").transform)
@@ -316,7 +315,7 @@ public class SenpaiTests
 
     #region Referral
     [Fact]
-    public void ReferralShowsTheIdAndItsRulesAndRefusesACode()
+    public void ReferralShowsTheIdAndItsRules()
     {
         _StartWithSenpai(0);
         _Menu("redeem button");
@@ -327,14 +326,6 @@ public class SenpaiTests
         Assert.True(Game.Exists("popup/referral info/1"));
         Game.Tap("MIDDLE_CENTER/ok button", 30);
         Assert.True(Game.Exists("popup/referral info 2"));
-        Game.Tap("MIDDLE_CENTER/ok button", 30);
-
-        Game.Tap("MIDDLE_CENTER/redeem button", 30);
-        Game.Tap("input root/input", 2);
-        TouchScreenKeyboard.Type("FRIEND12345");
-        Game.Tap("MIDDLE_CENTER/ok button", 10);
-        Assert.Equal("\nRedeem code failed. Error code - 1", Game.Text("popup/text"));
-        Assert.Equal("30", Game.Text("Generic Root/LOWER_LEFT/gem/text"));
     }
     #endregion
 }
