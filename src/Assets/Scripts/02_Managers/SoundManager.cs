@@ -70,6 +70,12 @@ public class SoundManager : Manager
                 m_bgmList[id].Dispose();
                 m_bgmList.Remove(id);
             }
+            else
+            {
+                if ((bool)DataManager.Instance.Get(DataManager.DataID.BGM_On))
+                    curr.Play();
+                return curr;
+            }
         }
 
         GameObject manObj = Resources.Load(SOUND_PATH + string.Format(BGM_FORMAT, id.ToString())) as GameObject;
