@@ -26,6 +26,8 @@ namespace PRIRORA.SocialPlatforms
                     if (onAuth != null)
                         onAuth(success);
                 });
+            else if (onAuth != null)
+                onAuth(true);
         }
 
         public void ShowLeaderboards(bool tryLoginOnFail = true)
