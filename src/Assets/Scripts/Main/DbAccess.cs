@@ -259,8 +259,8 @@ public static class DbAccess
             }
             finally
             {
-                readerCount.Close(); readerCount = null;
-                cmdCount.Dispose(); cmdCount = null;
+                if (readerCount != null) { readerCount.Close(); readerCount = null; }
+                if (cmdCount != null) { cmdCount.Dispose(); cmdCount = null; }
             }
 
             SqliteCommand cmd = new SqliteCommand(queryString, conn);
@@ -305,9 +305,9 @@ public static class DbAccess
             }
             finally
             {
-                reader.Close(); reader = null;
-                cmd.Dispose(); cmd = null;
-                conn.Close(); conn = null;
+                if (reader != null) { reader.Close(); reader = null; }
+                if (cmd != null) { cmd.Dispose(); cmd = null; }
+                if (conn != null) { conn.Close(); conn = null; }
             }
         }
         catch (SqliteException e)
@@ -398,8 +398,8 @@ public static class DbAccess
             }
             finally
             {
-                readerCount2.Close(); readerCount2 = null;
-                cmdCount2.Dispose(); cmdCount2 = null;
+                if (readerCount2 != null) { readerCount2.Close(); readerCount2 = null; }
+                if (cmdCount2 != null) { cmdCount2.Dispose(); cmdCount2 = null; }
             }
 
             SqliteCommand cmd = new SqliteCommand(queryString, conn);
@@ -444,9 +444,9 @@ public static class DbAccess
             }
             finally
             {
-                reader.Close(); reader = null;
-                cmd.Dispose(); cmd = null;
-                conn.Close(); conn = null;
+                if (reader != null) { reader.Close(); reader = null; }
+                if (cmd != null) { cmd.Dispose(); cmd = null; }
+                if (conn != null) { conn.Close(); conn = null; }
             }
         }
         catch (SqliteException e)
