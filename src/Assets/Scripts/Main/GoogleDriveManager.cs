@@ -290,7 +290,7 @@ public class GoogleDriveManager : Manager {
             }            
         }
 
-        byte[] saveFile = File.ReadAllBytes(m_dataPath);
+        byte[] saveFile = File.Exists(m_dataPath) ? File.ReadAllBytes(m_dataPath) : null;
 
         if (saveFile != null)
         {
@@ -386,7 +386,7 @@ public class GoogleDriveManager : Manager {
                     try
                     {
 
-                        byte[] backup = File.ReadAllBytes(m_dataPath);
+                        byte[] backup = File.Exists(m_dataPath) ? File.ReadAllBytes(m_dataPath) : null;
 
                         File.Delete(m_dataPath);
 
