@@ -1803,11 +1803,11 @@ public class DatabaseManager : Manager
         }
         finally
         {
-            reader.Close();
+            if (reader != null) reader.Close();
             reader = null;
-            cmnd_count.Dispose();
+            if (cmnd_count != null) cmnd_count.Dispose();
             cmnd_count = null;
-            dbcon.Close();
+            if (dbcon != null) dbcon.Close();
             dbcon = null;
         }
 
@@ -1863,9 +1863,9 @@ public class DatabaseManager : Manager
                 }
                 finally
                 {
-                    reader.Close();
+                    if (reader != null) reader.Close();
                     reader = null;
-                    cmnd_count.Dispose();
+                    if (cmnd_count != null) cmnd_count.Dispose();
                     cmnd_count = null;
                 }
             }
@@ -1978,11 +1978,11 @@ public class DatabaseManager : Manager
             }
             finally
             {
-                reader2.Close();
+                if (reader2 != null) reader2.Close();
                 reader2 = null;
-                cmnd_read.Dispose();
+                if (cmnd_read != null) cmnd_read.Dispose();
                 cmnd_read = null;
-                dbcon.Close();
+                if (dbcon != null) dbcon.Close();
                 dbcon = null;
             }
         }
