@@ -71,6 +71,8 @@ public class PictureSaveScene : Scene {
 			for(int i = 0; i < MAX_SENPAI_AREAS; i++) {
 				int index = i;
 				Transform areaBtnTrans = senpaiAreaRootTrans.FindChild(i.ToString());
+				if(areaBtnTrans == null)
+					continue;
 
 				if(GameScene.Instance.AreaCharacterSpots[i] != null)
 					areaBtnTrans.transform.position = GameScene.Instance.AreaCharacterSpots[i].position;
@@ -306,7 +308,7 @@ public class PictureSaveScene : Scene {
 				bigImageTrans.gameObject.SetActive(true);
 				SpriteRenderer renderer = bigImageTrans.FindChild("spriteObj").GetComponent<SpriteRenderer>();
 				// resize the photo to cover the whole screen
-				UtilityLib.SetLossyScale(renderer.transform, new Vector3(Screen.width / m_photoTexture.width, Screen.height / m_photoTexture.height, 1f) * 0.5f);
+				UtilityLib.SetLossyScale(renderer.transform, new Vector3((float)Screen.width / m_photoTexture.width, (float)Screen.height / m_photoTexture.height, 1f) * 0.5f);
 				renderer.sprite =  Sprite.Create(m_photoTexture, new Rect(0, 0, m_photoTexture.width, m_photoTexture.height), Vector2.one * 0.5f, 1f);
 				SRootTrans.localPosition = Vector3.down * 80f;
 			}
