@@ -187,7 +187,7 @@ namespace PRIRORA.UI
 				if(sr != null)
 				{
 					m_colliderCenter = Vector2.zero;
-					m_colliderSize = new Vector2(sr.bounds.size.x * 0.5f * sx, sr.bounds.size.y * 0.5f * sy);
+					m_colliderSize = new Vector2(sr.bounds.size.x * 0.5f, sr.bounds.size.y * 0.5f);
 				}
 				//		Step 3 => Invalid UI element
 				else
