@@ -363,7 +363,7 @@ public static class AnimationLib
             {
                 spriteIndex++;
                 if (spriteIndex == sprites.Length)
-                    spriteIndex--;
+                    spriteIndex = isLooping ? 0 : sprites.Length - 1;
                 rend.sprite = sprites[spriteIndex];
                 timer -= timeToChange;
             }
@@ -788,7 +788,8 @@ public static class AnimationLib
         float initialAlpha = tMesh.color.a; // save original alpha value
         float timer = 0f;
 
-        AnimationBehavior ab = new AnimationBehavior(AnimationBehavior.Type.Loop);
+        AnimationBehavior ab = new AnimationBehavior(AnimationBehavior.Type.Once);
+        ab.duration = duration;
         ab.onUpdate = new AnimationBehavior.Frame((float dt) =>
         {
             timer += dt * speed;
