@@ -1222,7 +1222,7 @@ public class ShopScene : Scene {
 
         // Parent to things
         fingerObj.transform.parent = null;
-        int page = Mathf.FloorToInt((m_buffer + 17) / 9f);
+        int page = Mathf.FloorToInt((m_buffer + 24) / 9f);
 
         if(currentPage > page)
         {
