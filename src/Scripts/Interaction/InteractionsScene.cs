@@ -1655,7 +1655,10 @@ public class InteractionsScene : Scene
 			{
 				this._SwitchFace(4, false, true);
 			}
-			this.m_eatingAnim = AnimationLib.PingPongRotationGameObject(this.m_senpaiTransform.FindChild("torso/head").gameObject, Vector3.zero, new Vector3(0f, 0f, 10f), 1f);
+			if (this.m_eatingAnim == null)
+			{
+				this.m_eatingAnim = AnimationLib.PingPongRotationGameObject(this.m_senpaiTransform.FindChild("torso/head").gameObject, Vector3.zero, new Vector3(0f, 0f, 10f), 1f);
+			}
 			this.m_eatingTime -= dt;
 			if (this.m_eatingTime < 0.3f)
 			{
@@ -1750,6 +1753,7 @@ public class InteractionsScene : Scene
 			if (this.m_eatingAnim != null)
 			{
 				this.m_eatingAnim.Delete();
+				this.m_eatingAnim = null;
 				this.m_senpaiTransform.FindChild("torso/head").rotation = Quaternion.Euler(Vector3.zero);
 			}
 		}
