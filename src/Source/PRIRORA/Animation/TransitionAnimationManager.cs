@@ -315,8 +315,9 @@ public class TransitionAnimationManager : Manager
 
         if (m_animDeleg != null)
         {
-            m_animDeleg();
+            OnFinishTransitionAnim deleg = m_animDeleg;
             m_animDeleg = null;
+            deleg();
         }
 
         if (PreviousAnimation == TransitionTypes.BLACK_FADE_IN)
@@ -374,6 +375,10 @@ public class TransitionAnimationManager : Manager
         if (m_faderRoot != null)
         {
             m_faderRoot.SetActive(true);
+            if (type != TransitionTypes.BOX_IN)
+            {
+                m_faderRoot.transform.localScale = Vector3.one;
+            }
         }
 
         foreach (AnimationBehavior anim in m_faderAnims)
@@ -536,12 +541,13 @@ public class TransitionAnimationManager : Manager
             }
         }
 
-        if (m_animDeleg != null)
-        {
-            m_animDeleg();
-        }
-        
+        OnFinishTransitionAnim finishDeleg = m_animDeleg;
         m_animDeleg = null;
+
+        if (finishDeleg != null)
+        {
+            finishDeleg();
+        }
     }
     
     #endregion
