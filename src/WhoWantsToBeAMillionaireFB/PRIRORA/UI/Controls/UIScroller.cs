@@ -43,6 +43,7 @@ namespace PRIRORA.UI
             OnVelocityZero deleg = null) : base(root, null)
         {
             m_scrollRoot = root;
+            m_initRootPos = root.localPosition;
             m_minPos = localMinPos;
             m_maxPos = localMaxPos;
             m_scrollType = sType;
@@ -176,7 +177,7 @@ namespace PRIRORA.UI
                 if (touch.phase == TouchPhase.Began)
                 {
                     Vector3 oldPos = transform.position;
-                    transform.position = m_initRootPos;
+                    transform.localPosition = m_initRootPos;
 
                     if (!IsHit(UILib.ScreenToWorldPos(touch.position)))
                     {
@@ -322,21 +323,21 @@ namespace PRIRORA.UI
             if (m_scrollType == ScrollTypes.LEFT_TO_RIGHT)
             {
                 m_minPos = (m_contents.Length - 1) * -m_spacing + m_initRootPos.x;
-                m_maxPos = (m_maxPos) + m_initRootPos.x;
+                m_maxPos = m_initRootPos.x;
             }
             else if (m_scrollType == ScrollTypes.RIGHT_TO_LEFT)
             {
-                m_minPos = (m_minPos) + m_initRootPos.x;
+                m_minPos = m_initRootPos.x;
                 m_maxPos = (m_contents.Length - 1) * m_spacing + m_initRootPos.x;
             }
             else if (m_scrollType == ScrollTypes.BOTTOM_TO_TOP)
             {
                 m_minPos = (m_contents.Length - 1) * -m_spacing + m_initRootPos.y;
-                m_maxPos = (m_maxPos) + m_initRootPos.y;
+                m_maxPos = m_initRootPos.y;
             }
             else if (m_scrollType == ScrollTypes.TOP_TO_BOTTOM)
             {
-                m_minPos = (m_minPos) + m_initRootPos.y;
+                m_minPos = m_initRootPos.y;
                 m_maxPos = (m_contents.Length - 1) * m_spacing + m_initRootPos.y - 477.244f;
             }
 
