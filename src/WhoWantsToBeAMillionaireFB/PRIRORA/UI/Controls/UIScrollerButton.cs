@@ -157,13 +157,13 @@ namespace PRIRORA.UI
                 float perc = (touchPos.x - Center.x + transform.position.x + m_modPos) / (m_maxPos);
                 Vector3 pos = transform.position;
                 pos.x = (perc * m_maxPos) - m_modPos;
-                if (pos.x < 0)
+                if (pos.x < -m_modPos)
                 {
-                    pos.x = 0;
+                    pos.x = -m_modPos;
                 }
-                else if (pos.x > (m_maxPos))
+                else if (pos.x > (m_maxPos - m_modPos))
                 {
-                    pos.x = m_maxPos;
+                    pos.x = m_maxPos - m_modPos;
                 }
 
                 //pairing of texts with slider position
