@@ -5,7 +5,7 @@ using System.Linq;
 using PRIRORA.Security;
 using Xunit;
 
-/// <summary>Issue 4: the café plays the time away from the saved time stamp; its sales and state are kept.</summary>
+/// <summary>The café plays the time away from the saved time stamp; its sales and state are kept.</summary>
 public class CafeTests
 {
     private const int BASIC_BEANS_VOLUME = 300;     // 50 drunk each loop

@@ -6,7 +6,7 @@ using PRIRORA.Security;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 3: NMS.db, DatabaseManager's start and updates, DataManager's saved values.</summary>
+/// <summary>NMS.db, DatabaseManager's start and updates, DataManager's saved values.</summary>
 public class DataTests
 {
     private static int _Coins()

@@ -3,7 +3,7 @@ using PRIRORA.Security;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The café's economy (issue 7): the tutorial, shop, inventory, coffee, themes, sales and the ad offer.</summary>
+/// <summary>The café's economy: the tutorial, shop, inventory, coffee, themes, sales and the ad offer.</summary>
 public class EconomyTests
 {
     private static string s_tutorialDone;

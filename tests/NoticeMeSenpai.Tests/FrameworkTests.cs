@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 2: UIManager's taps, SceneManager's stack, the loading screen and transitions.</summary>
+/// <summary>UIManager's taps, SceneManager's stack, the loading screen and transitions.</summary>
 public class FrameworkTests
 {
     /// <summary>A player past the tutorial: the hub opens with no popup over it.</summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The menus and the calendar (issue 9): options, cloud save, daily rewards, announcements, GenericScene's
+/// The menus and the calendar: options, cloud save, daily rewards, announcements, GenericScene's
 /// popups, Main's pause and resume, and the screens that no route opens.
 /// </summary>
 public class MenuTests : IDisposable

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The senpai (issue 8): interactions, collection, CG and notes, events, birthdays, photos, referral.</summary>
+/// <summary>The senpai: interactions, collection, CG and notes, events, birthdays, photos, referral.</summary>
 public class SenpaiTests
 {
     private const int SHIRO = 0;

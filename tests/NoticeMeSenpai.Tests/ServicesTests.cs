@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Issue 5: FacebookManager's own refusal of a post while logged out. The other services are played
+/// FacebookManager's own refusal of a post while logged out. The other services are played
 /// through their screens: the store and the ad offer in EconomyTests, Twitter and the Facebook picture
 /// post in SenpaiTests, the cloud save in MenuTests.
 /// </summary>
