@@ -353,9 +353,9 @@ public class DatabaseManager : Manager
         }
 
         // parsing
-        arrDataStruct.photoData = new byte[26][][];
-        arrDataStruct.actualSizes = new int[26][];
-        for (int i = 0; i < 26; ++i)
+        arrDataStruct.photoData = new byte[CharacterManager.MAX_NUM_SENPAI][][];
+        arrDataStruct.actualSizes = new int[CharacterManager.MAX_NUM_SENPAI][];
+        for (int i = 0; i < CharacterManager.MAX_NUM_SENPAI; ++i)
         {
             arrDataStruct.actualSizes[i] = new int[20];
             arrDataStruct.photoData[i] = new byte[20][];
@@ -371,7 +371,7 @@ public class DatabaseManager : Manager
                 byte[] byteArray = (byte[])row[2];
                 int actualSize = (int)row[3];
 
-                if (charID >= 0 && charID < 26 && slotIndex >= 0 && slotIndex < 20) 
+                if (charID >= 0 && charID < CharacterManager.MAX_NUM_SENPAI && slotIndex >= 0 && slotIndex < 20) 
                 {
                     // save data
                     arrDataStruct.actualSizes[charID][slotIndex] = actualSize;
@@ -405,8 +405,8 @@ public class DatabaseManager : Manager
         }
 
         // parsing
-        arrDataStruct.itemUseCounts = new int[26][];
-        for (int i = 0; i < 26; ++i)
+        arrDataStruct.itemUseCounts = new int[CharacterManager.MAX_NUM_SENPAI][];
+        for (int i = 0; i < CharacterManager.MAX_NUM_SENPAI; ++i)
         {
             arrDataStruct.itemUseCounts[i] = new int[70];
         }
@@ -420,7 +420,7 @@ public class DatabaseManager : Manager
                 int itemID = (int)row[1];
                 int countVal = (int)row[2];
 
-                if (charID >= 0 && charID < 26 && itemID >= 0 && itemID < 70)
+                if (charID >= 0 && charID < CharacterManager.MAX_NUM_SENPAI && itemID >= 0 && itemID < 70)
                 {
                     arrDataStruct.itemUseCounts[charID][itemID] = countVal;
                 }
@@ -446,13 +446,13 @@ public class DatabaseManager : Manager
             
         // initialize
         arrDataStruct.favPhotoIndex = new int[52]; // two for each character
-        arrDataStruct.nameIndex = new int[26];
-        arrDataStruct.visitCounts = new int[26];
-        arrDataStruct.charStates = new int[26];
-        arrDataStruct.charIntervals = new int[26];
+        arrDataStruct.nameIndex = new int[CharacterManager.MAX_NUM_SENPAI];
+        arrDataStruct.visitCounts = new int[CharacterManager.MAX_NUM_SENPAI];
+        arrDataStruct.charStates = new int[CharacterManager.MAX_NUM_SENPAI];
+        arrDataStruct.charIntervals = new int[CharacterManager.MAX_NUM_SENPAI];
 
         // parsing
-        for (int i = 0; i < 26; i++)
+        for (int i = 0; i < CharacterManager.MAX_NUM_SENPAI; i++)
         {
             object[] row_1 = characterDb[i];
 
@@ -488,7 +488,7 @@ public class DatabaseManager : Manager
         }
 
         // parsing
-        for (int i = 0; i < 26; i++)
+        for (int i = 0; i < CharacterManager.MAX_NUM_SENPAI; i++)
         {
             object[] row_1 = characterDb2[i];
             if (row_1 != null)
@@ -754,7 +754,7 @@ public class DatabaseManager : Manager
     /// <param name="favIndexTwo"></param>
     public void SetCharData(int index, int nameIndex, int visitCount, int stateIndex, int intervalIndex, int favIndexOne, int favIndexTwo)
     {
-        if (index >= 0 && index < 26)
+        if (index >= 0 && index < CharacterManager.MAX_NUM_SENPAI)
         {
             _SqlCommand("UPDATE characters SET nameIndex=" + nameIndex.ToString() + ", visitCountVal=" + visitCount.ToString() + ", stateIndex=" + stateIndex.ToString() + 
                     ", intervalVal=" + intervalIndex.ToString() + ", favPhotoIndexOne=" + favIndexOne.ToString() + ", favPhotoIndexTwo= " + favIndexTwo.ToString() + 
@@ -769,7 +769,7 @@ public class DatabaseManager : Manager
     /// <param name="hasSeenBdayCG"></param>
     public void SetCanSeeBdayCG(int index, bool hasSeenBdayCG)
     {
-        if (index >= 0 && index < 26)
+        if (index >= 0 && index < CharacterManager.MAX_NUM_SENPAI)
         {
             int stringVal = 0;
             if (hasSeenBdayCG)
@@ -811,7 +811,7 @@ public class DatabaseManager : Manager
     /// <param name="heartVisitNum"></param>
     public void SetCharDataTwo(int index, bool hasCafeHeart, bool hasInteractHeart, int newVisitCount, int heartSegments, int heartVisitNum)
     {
-        if (index >= 0 && index < 26)
+        if (index >= 0 && index < CharacterManager.MAX_NUM_SENPAI)
         {
             int stringVal = 0;
             if (hasCafeHeart)
@@ -835,7 +835,7 @@ public class DatabaseManager : Manager
     /// <param name="stringVal"></param>
     public void SetCharTimeStamp(int charIndex, System.DateTime stringVal)
     {
-        if (charIndex >= 0 && charIndex < 26)
+        if (charIndex >= 0 && charIndex < CharacterManager.MAX_NUM_SENPAI)
         {
             SqliteParameter parameter = new SqliteParameter("stringValue", stringVal.ToString() );
             _SqlCommand("UPDATE characters SET lastInteraction=@stringValue WHERE (C_id=" + charIndex.ToString() + ")", parameter);
@@ -851,7 +851,7 @@ public class DatabaseManager : Manager
     {
         System.DateTime outputTime = System.DateTime.Now;
 
-        if (charIndex >= 0 && charIndex < 26)
+        if (charIndex >= 0 && charIndex < CharacterManager.MAX_NUM_SENPAI)
         {
             // Db Query
             object[][] timeDb = _SqlSelectCommand("SELECT lastInteraction FROM characters WHERE (C_id=" + charIndex.ToString() + ")");
@@ -879,7 +879,7 @@ public class DatabaseManager : Manager
     /// <param name="itemInt"></param>
     public void SetAreaValues(int index, int charInt, int itemInt)
     {
-        if (charInt < 0 || charInt >= 26)
+        if (charInt < 0 || charInt >= CharacterManager.MAX_NUM_SENPAI)
         {
             charInt = -1;
         }
@@ -917,7 +917,7 @@ public class DatabaseManager : Manager
         switch (intArrID)
         {
             case IntArrayID.AREA_CHARS:
-                if (intVal >= 0 && intVal < 26)
+                if (intVal >= 0 && intVal < CharacterManager.MAX_NUM_SENPAI)
                     _SqlCommand("UPDATE areas SET C_id=" + intVal.ToString() + " WHERE (A_id=" + index.ToString() + ")");
                 else
                     _SqlCommand("UPDATE areas SET C_id=-1 WHERE (A_id=" + index.ToString() + ")");
@@ -929,31 +929,31 @@ public class DatabaseManager : Manager
                     _SqlCommand("UPDATE areas SET I_id=-1 WHERE (A_id=" + index.ToString() + ")");
                 break;
             case IntArrayID.COSTUME_INDEX_BODY:
-                if (index >= 0 && index < 26)
+                if (index >= 0 && index < CharacterManager.MAX_NUM_SENPAI)
                 {
                     _SqlCommand("UPDATE characters SET cosIndex=" + intVal.ToString() + " WHERE (C_id=" + index.ToString() + ")");
                 }
                 break;
             case IntArrayID.COSTUME_INDEX_HEAD:
-                if (index >= 0 && index < 26)
+                if (index >= 0 && index < CharacterManager.MAX_NUM_SENPAI)
                 {
                     _SqlCommand("UPDATE characters SET cosIndexOne=" + intVal.ToString() + " WHERE (C_id=" + index.ToString() + ")");
                 }
                 break;
             case IntArrayID.COSTUME_INDEX_SPECIAL:
-                if (index >= 0 && index < 26)
+                if (index >= 0 && index < CharacterManager.MAX_NUM_SENPAI)
                 {
                     _SqlCommand("UPDATE characters SET cosIndexTwo=" + intVal.ToString() + " WHERE (C_id=" + index.ToString() + ")");
                 }
                 break;
             case IntArrayID.AUTO_PLAY_STATE:
-                if (index >= 0 && index < 26)
+                if (index >= 0 && index < CharacterManager.MAX_NUM_SENPAI)
                 {
                     _SqlCommand("UPDATE characters SET autoPlayState=" + intVal.ToString() + " WHERE (C_id=" + index.ToString() + ")");
                 }
                 break;
             case IntArrayID.AUTO_PLAY_STATE_TWO:
-                if (index >= 0 && index < 26)
+                if (index >= 0 && index < CharacterManager.MAX_NUM_SENPAI)
                 {
                     _SqlCommand("UPDATE characters SET autoPlayStateTwo=" + intVal.ToString() + " WHERE (C_id=" + index.ToString() + ")");
                 }
@@ -966,13 +966,13 @@ public class DatabaseManager : Manager
                 }
                 break;
             case IntArrayID.FAV_PHOTO_INDEX1:
-                if (index >= 0 && index < 26)
+                if (index >= 0 && index < CharacterManager.MAX_NUM_SENPAI)
                 {
                     _SqlCommand("UPDATE characters SET favPhotoIndexOne=" + intVal.ToString() + " WHERE (C_id=" + index.ToString() + ")");
                 }
                 break;
             case IntArrayID.FAV_PHOTO_INDEX2:
-                if (index >= 0 && index < 26)
+                if (index >= 0 && index < CharacterManager.MAX_NUM_SENPAI)
                 {
                     _SqlCommand("UPDATE characters SET favPhotoIndexTwo=" + intVal.ToString() + " WHERE (C_id=" + index.ToString() + ")");
                 }
@@ -996,7 +996,7 @@ public class DatabaseManager : Manager
                 }
                 break;
             case IntArrayID.LOG_CHARS:
-                if (intVal < 0 || intVal >= 26)
+                if (intVal < 0 || intVal >= CharacterManager.MAX_NUM_SENPAI)
                 {
                     intVal = -1;
                 }
@@ -1371,7 +1371,7 @@ public class DatabaseManager : Manager
         {
             _SqlCommand("ALTER TABLE characters ADD COLUMN cosIndexTwo INTEGER DEFAULT -1");
 
-            for (int i = 0; i < 26; i++)
+            for (int i = 0; i < CharacterManager.MAX_NUM_SENPAI; i++)
             {
                 int id = i;
                 _SqlCommand("UPDATE characters SET cosIndex=-1 WHERE (C_id=" + id.ToString() + ")");
@@ -1492,10 +1492,10 @@ public class DatabaseManager : Manager
 
         // character data generation
         int characterCount = _SqlCountCommand("SELECT * FROM characters");
-        if (characterCount < 26)
+        if (characterCount < CharacterManager.MAX_NUM_SENPAI)
         {
             // guy
-            for (int i = 20; i < 26; i++)
+            for (int i = 20; i < CharacterManager.MAX_NUM_SENPAI; i++)
             {
                 int amount2 = _SqlCountCommand("SELECT * FROM characters WHERE (C_id=" + i.ToString() + ")");
                 if (amount2 == 0)
@@ -1584,7 +1584,7 @@ public class DatabaseManager : Manager
                 for (int i = counter; i < 70; i++)
                 {
                     _SqlCommand("DELETE FROM itemusages WHERE (I_id=" + i.ToString() + ")");
-                    for (int j = 0; j < 26; j++)
+                    for (int j = 0; j < CharacterManager.MAX_NUM_SENPAI; j++)
                     {
                         _SqlCommand("INSERT INTO itemusages (C_id, I_id, countVal) VALUES (" + j.ToString() + ", " + i.ToString() + ", 0)");
                     }
@@ -1607,11 +1607,11 @@ public class DatabaseManager : Manager
         {
             // for extra saftey
             int pax = _SqlCountCommand("SELECT * FROM itemusages");
-            if (pax < 70 * 26)
+            if (pax < 70 * CharacterManager.MAX_NUM_SENPAI)
             {
                 for (int i = 0; i < 70; i++)
                 {
-                    for (int j = 0; j < 26; j++)
+                    for (int j = 0; j < CharacterManager.MAX_NUM_SENPAI; j++)
                     {
                         int kax = _SqlCountCommand("SELECT * FROM itemusages WHERE (C_id=" + j.ToString() + " AND I_id=" + i.ToString() + ")");
                         if (kax == 0)

@@ -215,7 +215,7 @@ public class PictureSaveScene : Scene {
 		if(GameManager.Instance.GetCafe.CurrentAreaArray != null) {
 			bool senpaiFound = false;
 			foreach(Area area in GameManager.Instance.GetCafe.CurrentAreaArray) {
-				if(area != null && area.CharacterIndexInArea > -1 && area.CharacterIndexInArea < 26) {
+				if(area != null && area.CharacterIndexInArea > -1 && area.CharacterIndexInArea < CharacterManager.MAX_NUM_SENPAI) {
 					senpaiFound = true;
 					break;
 				}
