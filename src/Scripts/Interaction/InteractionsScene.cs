@@ -559,30 +559,30 @@ public class InteractionsScene : Scene
 		}
 		this.m_rootObj = ResourceLoader.GetResource(PrefabID.InteractionRoot, true);
 		this.b_hasCompletedHeartForToday = DataManager.Instance.HasSenpaiInteractionHeart(this.m_senpaiIndex);
-		bool flag = DataManager.Instance.HasSenpaiInteractionCafe(this.m_senpaiIndex);
+		bool hasCafeInteraction = DataManager.Instance.HasSenpaiInteractionCafe(this.m_senpaiIndex);
 		Character character = CharacterManager.Instance.CharacterList[this.m_senpaiIndex];
 		this.m_newVisitNum = character.VisitCount;
 		this.b_canPlayBecauseNewVisit = (DataManager.Instance.GetSenpaiLastVisitNum(this.m_senpaiIndex) < this.m_newVisitNum);
 		if (GameParam.IsCheatBuild)
 		{
 			this.b_hasCompletedHeartForToday = false;
-			flag = false;
+			hasCafeInteraction = false;
 			this.b_canPlayBecauseNewVisit = true;
 		}
-		int num = DataManager.Instance.GetSenpaiHeartSegments(this.m_senpaiIndex);
-		if (!DataManager.Instance.IsSenpaiConsecutiveInteractionPlayer(this.m_senpaiIndex) && num == 21)
+		int heartSegments = DataManager.Instance.GetSenpaiHeartSegments(this.m_senpaiIndex);
+		if (!DataManager.Instance.IsSenpaiConsecutiveInteractionPlayer(this.m_senpaiIndex) && heartSegments == 21)
 		{
-			num = 18;
-			DataManager.Instance.SetSenpaiHeartSegments(this.m_senpaiIndex, num);
+			heartSegments = 18;
+			DataManager.Instance.SetSenpaiHeartSegments(this.m_senpaiIndex, heartSegments);
 		}
-		int num2 = num / 3;
+		int filledHearts = heartSegments / 3;
 		if (this.b_isReplayTutorial)
 		{
 			this.b_hasCompletedHeartForToday = false;
-			flag = false;
+			hasCafeInteraction = false;
 			this.b_canPlayBecauseNewVisit = true;
-			num = 0;
-			num2 = 0;
+			heartSegments = 0;
+			filledHearts = 0;
 		}
 		if (this.m_rootObj != null)
 		{
@@ -592,19 +592,19 @@ public class InteractionsScene : Scene
 			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("whiteCover"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
 			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("MIDDLE_CENTER/Complete/cover"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
 			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("MIDDLE_CENTER/Info Popup/bg"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
-			Transform transform = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/text_root");
+			Transform textRoot = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/text_root");
 			this.m_makeDokiText = this.m_rootObj.transform.FindChild("UPPER_CENTER/MakeDokiDoki").gameObject;
 			this.m_blushText = this.m_rootObj.transform.FindChild("UPPER_CENTER/Blush").gameObject;
-			this.m_toContinueText = transform.FindChild("ToContinue").gameObject;
-			this.m_oneADayText = transform.FindChild("OneADay").gameObject;
-			this.m_7HeartsText = transform.FindChild("7Hearts").gameObject;
-			this.m_cafeSpecialText = transform.FindChild("CafeSpecial").gameObject;
-			this.m_SLMText = transform.FindChild("SuperLoveMode").gameObject;
+			this.m_toContinueText = textRoot.FindChild("ToContinue").gameObject;
+			this.m_oneADayText = textRoot.FindChild("OneADay").gameObject;
+			this.m_7HeartsText = textRoot.FindChild("7Hearts").gameObject;
+			this.m_cafeSpecialText = textRoot.FindChild("CafeSpecial").gameObject;
+			this.m_SLMText = textRoot.FindChild("SuperLoveMode").gameObject;
 			this.m_heartHeader = this.m_rootObj.transform.FindChild("UPPER_CENTER/header");
-			Transform transform2 = this.m_rootObj.transform.FindChild("UPPER_CENTER/header/level/text");
-			if (transform2 != null)
+			Transform levelTextTrans = this.m_rootObj.transform.FindChild("UPPER_CENTER/header/level/text");
+			if (levelTextTrans != null)
 			{
-				this.m_currentLevelTextMesh = transform2.GetComponent<TextMesh>();
+				this.m_currentLevelTextMesh = levelTextTrans.GetComponent<TextMesh>();
 			}
 			this.m_lightFlash = this.m_heartHeader.FindChild("bar/tutorial_stuff/light_flash");
 			this.m_darkFlash = this.m_heartHeader.FindChild("bar/tutorial_stuff/dark_flash");
@@ -612,25 +612,25 @@ public class InteractionsScene : Scene
 			this.m_fuschiaFlash2 = this.m_heartHeader.FindChild("bar/tutorial_stuff/fuschia_flash2");
 			this.m_fuschiaFill = this.m_heartHeader.FindChild("bar/tutorial_stuff/fuschia_fill");
 			this.m_barLevel = this.m_heartHeader.FindChild("level");
-			this.m_filledHearts = num2;
+			this.m_filledHearts = filledHearts;
 			this._UpdateLevelCount();
-			this.m_heartBarFilled = num % 3;
-			Transform transform3 = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/hearts_root");
-			for (int i = 0; i < transform3.childCount; i++)
+			this.m_heartBarFilled = heartSegments % 3;
+			Transform heartsRoot = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/hearts_root");
+			for (int i = 0; i < heartsRoot.childCount; i++)
 			{
-				this.m_heartsToTap.Add(transform3.GetChild(i));
-				UIButton uIButton = UILib.AddDefaultButton(transform3.GetChild(i), null);
-				SVGRenderer component = transform3.GetChild(i).GetComponent<SVGRenderer>();
-				if (component != null)
+				this.m_heartsToTap.Add(heartsRoot.GetChild(i));
+				UIButton heartButton = UILib.AddDefaultButton(heartsRoot.GetChild(i), null);
+				SVGRenderer heartRenderer = heartsRoot.GetChild(i).GetComponent<SVGRenderer>();
+				if (heartRenderer != null)
 				{
-					uIButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, component.vectorGraphics);
+					heartButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, heartRenderer.vectorGraphics);
 				}
-				this.m_heartsButtons.Add(uIButton);
+				this.m_heartsButtons.Add(heartButton);
 			}
-			Transform transform4 = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/heartray_root");
-			for (int j = 0; j < transform4.childCount; j++)
+			Transform heartRaysRoot = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/heartray_root");
+			for (int j = 0; j < heartRaysRoot.childCount; j++)
 			{
-				this.m_heartRays.Add(transform4.GetChild(j));
+				this.m_heartRays.Add(heartRaysRoot.GetChild(j));
 			}
 			for (int k = 0; k < this.m_heartsButtons.Count; k++)
 			{
@@ -639,13 +639,13 @@ public class InteractionsScene : Scene
 			this.m_fingerGuide = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/fingerGuide");
 			this.m_barMoving = this.m_rootObj.transform.FindChild("UPPER_CENTER/header/bar/bar_inner_moving");
 			this.m_barChargeTarget = 25f;
-			if (this.m_heartBarFilled > 0 && this.m_heartBarFilled < 3 && num2 < 7)
+			if (this.m_heartBarFilled > 0 && this.m_heartBarFilled < 3 && filledHearts < 7)
 			{
 				this.m_barChargeCurrent = (float)(this.m_heartBarFilled * 25);
 				this.m_barChargeTarget = (float)((this.m_heartBarFilled + 1) * 25);
 				UtilityLib.SafeSetActive(this.m_rootObj.transform.FindChild("UPPER_CENTER/header/bar/bar_inner"), false);
-				float t = (float)this.m_heartBarFilled;
-				this.m_barMoving.localScale = new Vector3(this.m_barMoving.localScale.x - this.m_barMoving.localScale.x * (t / 3f), 1.015f, 1f);
+				float filledSegments = (float)this.m_heartBarFilled;
+				this.m_barMoving.localScale = new Vector3(this.m_barMoving.localScale.x - this.m_barMoving.localScale.x * (filledSegments / 3f), 1.015f, 1f);
 				if (this.m_heartBarFilled == 2)
 				{
 					this.m_barMoving.localScale = new Vector3(0.3f, 1.015f, 1f);
@@ -654,14 +654,14 @@ public class InteractionsScene : Scene
 			this.m_cover = this.m_rootObj.transform.FindChild("cover");
 			this.m_okButton = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/buttons/ok");
 			this.m_okButtonPressed = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/buttons/ok_pressed");
-			UIButton uIButton2 = UILib.AddDefaultButton(this.m_okButtonPressed, new UIButton.ButtonDelegate(this._OnPressOk));
-			uIButton2.HoverOverDeleg = new UIButton.ButtonDelegate(this._OnHoverOk);
-			uIButton2.HoverOffDeleg = new UIButton.ButtonDelegate(this._OnOffOk);
+			UIButton okPressedButton = UILib.AddDefaultButton(this.m_okButtonPressed, new UIButton.ButtonDelegate(this._OnPressOk));
+			okPressedButton.HoverOverDeleg = new UIButton.ButtonDelegate(this._OnHoverOk);
+			okPressedButton.HoverOffDeleg = new UIButton.ButtonDelegate(this._OnOffOk);
 			this.m_heartsSparkles = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/heartsSparkles");
 			this.m_buyButton = this.m_rootObj.transform.FindChild("UPPER_RIGHT/buttons/buy button");
-			UIButton uIButton3 = UILib.AddDefaultButton(this.m_buyButton, new UIButton.ButtonDelegate(this._OnPressBuy));
-			SVGAsset sprite = Resources.Load<SVGAsset>("Source/UI/General/btn_wooden_square_pressed");
-			uIButton3.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, sprite);
+			UIButton buyButton = UILib.AddDefaultButton(this.m_buyButton, new UIButton.ButtonDelegate(this._OnPressBuy));
+			SVGAsset buyPressedSprite = Resources.Load<SVGAsset>("Source/UI/General/btn_wooden_square_pressed");
+			buyButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, buyPressedSprite);
 			this.m_buyPopup = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/Popup");
 			UILib.AutoPositionOnScreen(this.m_buyPopup);
 			UtilityLib.SetLossyScale(this.m_buyPopup.transform.FindChild("bg"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
@@ -692,8 +692,8 @@ public class InteractionsScene : Scene
 				this._OnContinuePress(true);
 			});
 			this.m_backButton = this.m_rootObj.transform.FindChild("UPPER_LEFT/back button");
-			UIButton uIButton4 = UILib.AddDefaultButton(this.m_backButton, new UIButton.ButtonDelegate(this._OnPressBack));
-			uIButton4.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
+			UIButton backButton = UILib.AddDefaultButton(this.m_backButton, new UIButton.ButtonDelegate(this._OnPressBack));
+			backButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BackButtonPress));
 			this.m_explosionRoot = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/explosion");
 			this.m_explosion2Root = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/explosion2");
 			this.m_whiteCover = this.m_rootObj.transform.FindChild("whiteCover").GetComponent<SpriteRenderer>();
@@ -712,18 +712,18 @@ public class InteractionsScene : Scene
 			UtilityLib.CreateManager<CharacterManager>(this, new object[0]);
 		}
 		PrefabID prefabId = CharacterManager.Instance.GetCharacterFromIndex(this.m_senpaiIndex).CharacterOutfitList[0];
-		GameObject resource = ResourceLoader.GetResource(prefabId, true);
-		resource.transform.parent = this.m_rootObj.transform.FindChild("LOWER_CENTER/senpai_spot");
-		resource.transform.localScale = new Vector3(1.3f, 1.3f, 1f);
-		resource.GetComponent<Animator>().speed = 0f;
-		this.m_senpaiTransform = resource.transform;
-		SVGAssetID sVGAssetID = CharacterManager.Instance.GetCharacterFromIndex(this.m_senpaiIndex).CharacterHeadGearList[0][0];
+		GameObject senpaiObj = ResourceLoader.GetResource(prefabId, true);
+		senpaiObj.transform.parent = this.m_rootObj.transform.FindChild("LOWER_CENTER/senpai_spot");
+		senpaiObj.transform.localScale = new Vector3(1.3f, 1.3f, 1f);
+		senpaiObj.GetComponent<Animator>().speed = 0f;
+		this.m_senpaiTransform = senpaiObj.transform;
+		SVGAssetID headGearId = CharacterManager.Instance.GetCharacterFromIndex(this.m_senpaiIndex).CharacterHeadGearList[0][0];
 		if (this.m_senpaiIndex == 8 || this.m_senpaiIndex == 11 || this.m_senpaiIndex == 15)
 		{
-			sVGAssetID = CharacterManager.Instance.GetCharacterFromIndex(this.m_senpaiIndex).CharacterHeadGearList[0][1];
+			headGearId = CharacterManager.Instance.GetCharacterFromIndex(this.m_senpaiIndex).CharacterHeadGearList[0][1];
 		}
-		this.m_senpaiTransform.transform.FindChild("torso/head").GetComponent<SVGRenderer>().vectorGraphics = ResourceLoader.GetResource(sVGAssetID);
-		this._FixSenpaiLayering(resource);
+		this.m_senpaiTransform.transform.FindChild("torso/head").GetComponent<SVGRenderer>().vectorGraphics = ResourceLoader.GetResource(headGearId);
+		this._FixSenpaiLayering(senpaiObj);
 		if (this.m_headGlow == null)
 		{
 			this.m_headGlow = this.m_rootObj.transform.FindChild("LOWER_CENTER/senpai_spot/glow");
@@ -758,11 +758,11 @@ public class InteractionsScene : Scene
 			else
 			{
 				this.m_state = InteractionsScene.State.MINIGAME_TAPPING;
-				if (this.b_hasCompletedHeartForToday || num > 20)
+				if (this.b_hasCompletedHeartForToday || heartSegments > 20)
 				{
 					UtilityLib.SafeSetActive(this.m_heartsSparkles, true);
 					UtilityLib.SafeSetActive(this.m_heartHeader, true);
-					if (!flag)
+					if (!hasCafeInteraction)
 					{
 						UtilityLib.SafeSetActive(this.m_buyButton, true);
 						this.m_buyButton.transform.FindChild("text").GetComponent<TextMesh>().text = "Feed";
@@ -785,7 +785,7 @@ public class InteractionsScene : Scene
 					UtilityLib.SafeSetActive(this.m_activeHeartToTap, false);
 					UtilityLib.SafeSetActive(this.m_activeHeartRay, false);
 					UtilityLib.SafeSetActive(this.m_heartHeader, true);
-					if (!flag)
+					if (!hasCafeInteraction)
 					{
 						UtilityLib.SafeSetActive(this.m_buyButton, true);
 						this.m_buyButton.transform.FindChild("text").GetComponent<TextMesh>().text = "Feed";
@@ -795,7 +795,7 @@ public class InteractionsScene : Scene
 				else
 				{
 					UtilityLib.SafeSetActive(this.m_heartHeader, true);
-					if (!flag)
+					if (!hasCafeInteraction)
 					{
 						UtilityLib.SafeSetActive(this.m_buyButton, true);
 						this.m_buyButton.transform.FindChild("text").GetComponent<TextMesh>().text = "Feed";
@@ -805,36 +805,36 @@ public class InteractionsScene : Scene
 				}
 			}
 		}
-		Transform transform5 = this.m_rootObj.transform.FindChild("UPPER_CENTER/header/bar/infoButton");
-		if (transform5 != null)
+		Transform infoButtonTrans = this.m_rootObj.transform.FindChild("UPPER_CENTER/header/bar/infoButton");
+		if (infoButtonTrans != null)
 		{
-			this.m_senpaiIIButton = UILib.AddDefaultButton(transform5, new UIButton.ButtonDelegate(this._ShowInteractionInfoPopUp));
+			this.m_senpaiIIButton = UILib.AddDefaultButton(infoButtonTrans, new UIButton.ButtonDelegate(this._ShowInteractionInfoPopUp));
 		}
 		this.m_senpaiIIFrame = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/SenpaiInteractionInfo");
 		if (this.m_senpaiIIFrame != null)
 		{
 			this.m_senpaiIIOKButton = this.m_senpaiIIFrame.FindChild("ok button");
-			UIButton uIButton5 = UILib.AddDefaultButton(this.m_senpaiIIOKButton, new UIButton.ButtonDelegate(this._SenpaiIIOKButton));
-			if (uIButton5 != null)
+			UIButton senpaiIIOkButton = UILib.AddDefaultButton(this.m_senpaiIIOKButton, new UIButton.ButtonDelegate(this._SenpaiIIOKButton));
+			if (senpaiIIOkButton != null)
 			{
-				uIButton5.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
+				senpaiIIOkButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.BlueButtonPress));
 			}
 			this.m_senpaiIIpage1 = this.m_senpaiIIFrame.FindChild("popup/page1");
 			this.m_senpaiIIpage2 = this.m_senpaiIIFrame.FindChild("popup/page2");
-			Transform transform6 = this.m_senpaiIIFrame.FindChild("popup/page2/labelButton");
-			if (transform6 != null)
+			Transform labelButtonTrans = this.m_senpaiIIFrame.FindChild("popup/page2/labelButton");
+			if (labelButtonTrans != null)
 			{
-				UILib.AddDefaultButton(transform6, new UIButton.ButtonDelegate(this._ProceedToSenpaiPage));
+				UILib.AddDefaultButton(labelButtonTrans, new UIButton.ButtonDelegate(this._ProceedToSenpaiPage));
 			}
-			Transform transform7 = this.m_senpaiIIFrame.FindChild("popup/page2/iconA");
-			if (transform7 != null)
+			Transform iconATrans = this.m_senpaiIIFrame.FindChild("popup/page2/iconA");
+			if (iconATrans != null)
 			{
-				UILib.AddDefaultButton(transform7, new UIButton.ButtonDelegate(this._ProceedToSenpaiPage));
+				UILib.AddDefaultButton(iconATrans, new UIButton.ButtonDelegate(this._ProceedToSenpaiPage));
 			}
-			Transform transform8 = this.m_senpaiIIFrame.FindChild("popup/page2/iconB");
-			if (transform8 != null)
+			Transform iconBTrans = this.m_senpaiIIFrame.FindChild("popup/page2/iconB");
+			if (iconBTrans != null)
 			{
-				UILib.AddDefaultButton(transform8, new UIButton.ButtonDelegate(this._ProceedToSenpaiPage));
+				UILib.AddDefaultButton(iconBTrans, new UIButton.ButtonDelegate(this._ProceedToSenpaiPage));
 			}
 			UtilityLib.SafeSetActive(this.m_senpaiIIpage1, true);
 			UtilityLib.SafeSetActive(this.m_senpaiIIpage2, false);
@@ -1189,29 +1189,29 @@ public class InteractionsScene : Scene
 		if (this.m_activeFace != null)
 		{
 			UtilityLib.SafeSetActive(this.m_activeFace, false);
-			string str = string.Empty;
+			string mouthsSubPath = string.Empty;
 			switch (this.m_senpaiIndex)
 			{
 			case 0:
-				str = "/nerd";
+				mouthsSubPath = "/nerd";
 				break;
 			case 3:
-				str = "/art";
+				mouthsSubPath = "/art";
 				break;
 			case 4:
-				str = "/matsuri";
+				mouthsSubPath = "/matsuri";
 				break;
 			case 5:
-				str = "/science";
+				mouthsSubPath = "/science";
 				break;
 			case 9:
-				str = "/basketball";
+				mouthsSubPath = "/basketball";
 				break;
 			case 11:
-				str = "/goat";
+				mouthsSubPath = "/goat";
 				break;
 			}
-			this.m_activeFace.parent = this.m_rootObj.transform.FindChild("STORAGE/Expressions/mouths" + str);
+			this.m_activeFace.parent = this.m_rootObj.transform.FindChild("STORAGE/Expressions/mouths" + mouthsSubPath);
 		}
 		UtilityLib.SafeSetActive(this.m_activeBubble, false);
 		UtilityLib.SafeSetActive(this.m_activeSfx, false);
@@ -1638,18 +1638,18 @@ public class InteractionsScene : Scene
 
 	private void _CheckCakePosition(float dt)
 	{
-		float num = 0f;
-		float num2 = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
+		float rightBound = 0f;
+		float leftBound = 0f;
+		float topBound = 0f;
+		float bottomBound = 0f;
 		if (this.m_headGlow != null)
 		{
-			num = this.m_headGlow.position.x + 100f;
-			num2 = this.m_headGlow.position.x - 100f;
-			num3 = this.m_headGlow.position.y + 100f;
-			num4 = this.m_headGlow.position.y - 200f;
+			rightBound = this.m_headGlow.position.x + 100f;
+			leftBound = this.m_headGlow.position.x - 100f;
+			topBound = this.m_headGlow.position.y + 100f;
+			bottomBound = this.m_headGlow.position.y - 200f;
 		}
-		if (this.m_cakeButton.transform.position.x > num2 && this.m_cakeButton.transform.position.x < num && this.m_cakeButton.transform.position.y > num4 && this.m_cakeButton.transform.position.y < num3)
+		if (this.m_cakeButton.transform.position.x > leftBound && this.m_cakeButton.transform.position.x < rightBound && this.m_cakeButton.transform.position.y > bottomBound && this.m_cakeButton.transform.position.y < topBound)
 		{
 			if (this.m_activeSfx == null)
 			{
@@ -1877,9 +1877,9 @@ public class InteractionsScene : Scene
 			this.m_whiteCountdown += dt;
 			if (this.m_senpaiTransform.gameObject.activeSelf)
 			{
-				Color color = this.m_whiteCover.color;
-				color.a = Mathf.Lerp(0f, 0.78431374f, this.m_whiteCountdown / 1.5f);
-				this.m_whiteCover.color = color;
+				Color fadeInColor = this.m_whiteCover.color;
+				fadeInColor.a = Mathf.Lerp(0f, 0.78431374f, this.m_whiteCountdown / 1.5f);
+				this.m_whiteCover.color = fadeInColor;
 				if (!this.m_superLoveMode.gameObject.activeSelf)
 				{
 					UtilityLib.SafeSetActive(this.m_superLoveMode, true);
@@ -1898,9 +1898,9 @@ public class InteractionsScene : Scene
 			}
 			else
 			{
-				Color color2 = this.m_whiteCover.color;
-				color2.a = Mathf.Lerp(0.78431374f, 0f, this.m_whiteCountdown / 1.5f);
-				this.m_whiteCover.color = color2;
+				Color fadeOutColor = this.m_whiteCover.color;
+				fadeOutColor.a = Mathf.Lerp(0.78431374f, 0f, this.m_whiteCountdown / 1.5f);
+				this.m_whiteCover.color = fadeOutColor;
 				UtilityLib.SafeSetActive(this.m_superLoveMode, false);
 				if (this.m_whiteCountdown > 1.5f)
 				{
@@ -2063,13 +2063,13 @@ public class InteractionsScene : Scene
 				}
 				if (this.m_state == InteractionsScene.State.LOVEMODE_RUBBING)
 				{
-					float num = 0.7421875f;
-					float num2 = 0.078125f;
-					float num3 = 0.22007042f;
-					float num4 = 0.5859375f;
-					float num5 = 0.1953125f;
-					float num6 = 0.4621479f;
-					if (this.m_touch.position.y < num3 * (float)Screen.height && this.m_touch.position.x < num * (float)Screen.width && this.m_touch.position.x > num2 * (float)Screen.width)
+					float lowerMaxXRatio = 0.7421875f;
+					float lowerMinXRatio = 0.078125f;
+					float lowerMaxYRatio = 0.22007042f;
+					float upperMaxXRatio = 0.5859375f;
+					float upperMinXRatio = 0.1953125f;
+					float upperMaxYRatio = 0.4621479f;
+					if (this.m_touch.position.y < lowerMaxYRatio * (float)Screen.height && this.m_touch.position.x < lowerMaxXRatio * (float)Screen.width && this.m_touch.position.x > lowerMinXRatio * (float)Screen.width)
 					{
 						if (this.m_barChargeCurrent == 0f)
 						{
@@ -2083,19 +2083,19 @@ public class InteractionsScene : Scene
 						}
 						this.m_barChargeCurrent += 15f * dt;
 						this.m_eyeCharge = 1f;
-						float y = Mathf.Lerp(1f, 0f, this.m_barChargeCurrent / this.m_barChargeMax);
+						float barScaleX = Mathf.Lerp(1f, 0f, this.m_barChargeCurrent / this.m_barChargeMax);
 						if (this.m_barMoveAnim != null)
 						{
 							this.m_barMoveAnim.Delete();
 						}
-						this.m_barMoveAnim = AnimationLib.LerpLocalScaleGameObject(this.m_barMovingLoveMode.gameObject, new Vector3(y, 1.015f, 1f), 0.3f);
+						this.m_barMoveAnim = AnimationLib.LerpLocalScaleGameObject(this.m_barMovingLoveMode.gameObject, new Vector3(barScaleX, 1.015f, 1f), 0.3f);
 						this.m_rubTutorialDelay = 1f;
 						if (this.m_fingerGuide.gameObject.activeSelf)
 						{
 							UtilityLib.SafeSetActive(this.m_fingerGuide, false);
 						}
 					}
-					else if (this.m_touch.position.y < num6 * (float)Screen.height && this.m_touch.position.x < num4 * (float)Screen.width && this.m_touch.position.x > num5 * (float)Screen.width)
+					else if (this.m_touch.position.y < upperMaxYRatio * (float)Screen.height && this.m_touch.position.x < upperMaxXRatio * (float)Screen.width && this.m_touch.position.x > upperMinXRatio * (float)Screen.width)
 					{
 						if (this.m_barChargeCurrent == 0f)
 						{
@@ -2109,12 +2109,12 @@ public class InteractionsScene : Scene
 						}
 						this.m_barChargeCurrent += 15f * dt;
 						this.m_eyeCharge = 1f;
-						float y2 = Mathf.Lerp(1f, 0f, this.m_barChargeCurrent / this.m_barChargeMax);
+						float barScaleX = Mathf.Lerp(1f, 0f, this.m_barChargeCurrent / this.m_barChargeMax);
 						if (this.m_barMoveAnim != null)
 						{
 							this.m_barMoveAnim.Delete();
 						}
-						this.m_barMoveAnim = AnimationLib.LerpLocalScaleGameObject(this.m_barMovingLoveMode.gameObject, new Vector3(y2, 1.015f, 1f), 0.3f);
+						this.m_barMoveAnim = AnimationLib.LerpLocalScaleGameObject(this.m_barMovingLoveMode.gameObject, new Vector3(barScaleX, 1.015f, 1f), 0.3f);
 						this.m_rubTutorialDelay = 1f;
 						if (this.m_fingerGuide.gameObject.activeSelf)
 						{
@@ -2174,28 +2174,28 @@ public class InteractionsScene : Scene
 					{
 						UtilityLib.SafeSetActive(this.m_textSpace, true);
 						UtilityLib.SafeSetActive(this.m_textSpace.FindChild("continue"), false);
-						UIText uIText = null;
-						int num7 = UnityEngine.Random.Range(0, 3);
-						if (num7 != 0)
+						UIText speechText = null;
+						int textVariant = UnityEngine.Random.Range(0, 3);
+						if (textVariant != 0)
 						{
-							if (num7 != 1)
+							if (textVariant != 1)
 							{
-								if (num7 == 2)
+								if (textVariant == 2)
 								{
-									uIText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
-									uIText.SetText(InteractionsScene.m_bigText3[this.m_senpaiIndex]);
+									speechText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
+									speechText.SetText(InteractionsScene.m_bigText3[this.m_senpaiIndex]);
 								}
 							}
 							else
 							{
-								uIText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
-								uIText.SetText(InteractionsScene.m_bigText2[this.m_senpaiIndex]);
+								speechText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
+								speechText.SetText(InteractionsScene.m_bigText2[this.m_senpaiIndex]);
 							}
 						}
 						else
 						{
-							uIText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
-							uIText.SetText(InteractionsScene.m_bigText1[this.m_senpaiIndex]);
+							speechText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
+							speechText.SetText(InteractionsScene.m_bigText1[this.m_senpaiIndex]);
 						}
 					}
 					break;
@@ -2375,10 +2375,10 @@ public class InteractionsScene : Scene
 		{
 			if (this.m_draggingEffectDelay <= 0f && !this.m_heartsForRubbing.GetChild(this.m_itemToAppearIndex).gameObject.activeSelf)
 			{
-				Transform child = this.m_heartsForRubbing.GetChild(this.m_itemToAppearIndex);
-				child.position = Camera.main.ScreenToWorldPoint(this.m_touch.position);
-				child.localPosition = new Vector3(child.localPosition.x + UnityEngine.Random.Range(-25f, 25f), child.localPosition.y + UnityEngine.Random.Range(-25f, 25f), 1f);
-				UtilityLib.SafeSetActive(child.gameObject, true);
+				Transform spawnedHeart = this.m_heartsForRubbing.GetChild(this.m_itemToAppearIndex);
+				spawnedHeart.position = Camera.main.ScreenToWorldPoint(this.m_touch.position);
+				spawnedHeart.localPosition = new Vector3(spawnedHeart.localPosition.x + UnityEngine.Random.Range(-25f, 25f), spawnedHeart.localPosition.y + UnityEngine.Random.Range(-25f, 25f), 1f);
+				UtilityLib.SafeSetActive(spawnedHeart.gameObject, true);
 				this.m_draggingEffectDelay = UnityEngine.Random.Range(0.1f, 0.25f);
 				this.m_itemToAppearIndex++;
 				if (this.m_itemToAppearIndex > 9)
@@ -2405,20 +2405,20 @@ public class InteractionsScene : Scene
 		}
 		for (int i = 0; i < this.m_heartsForRubbing.childCount; i++)
 		{
-			Transform child = this.m_heartsForRubbing.GetChild(i);
-			if (child != null && child.gameObject.activeSelf)
+			Transform rubHeart = this.m_heartsForRubbing.GetChild(i);
+			if (rubHeart != null && rubHeart.gameObject.activeSelf)
 			{
-				Color color = child.GetComponent<SVGRenderer>().color;
-				color.a -= dt * this.m_effectSpeed / 255f;
-				child.GetComponent<SVGRenderer>().color = color;
-				child.localScale = new Vector3(child.localScale.x + dt, child.localScale.y + dt, child.localScale.z);
-				if (color.a < 0f)
+				Color heartColor = rubHeart.GetComponent<SVGRenderer>().color;
+				heartColor.a -= dt * this.m_effectSpeed / 255f;
+				rubHeart.GetComponent<SVGRenderer>().color = heartColor;
+				rubHeart.localScale = new Vector3(rubHeart.localScale.x + dt, rubHeart.localScale.y + dt, rubHeart.localScale.z);
+				if (heartColor.a < 0f)
 				{
-					child.localScale = new Vector3(1.5f, 1.5f, 1f);
-					Color color2 = child.GetComponent<SVGRenderer>().color;
-					color2.a = 1f;
-					child.GetComponent<SVGRenderer>().color = color2;
-					UtilityLib.SafeSetActive(child.gameObject, false);
+					rubHeart.localScale = new Vector3(1.5f, 1.5f, 1f);
+					Color resetColor = rubHeart.GetComponent<SVGRenderer>().color;
+					resetColor.a = 1f;
+					rubHeart.GetComponent<SVGRenderer>().color = resetColor;
+					UtilityLib.SafeSetActive(rubHeart.gameObject, false);
 				}
 			}
 		}
@@ -2591,12 +2591,12 @@ public class InteractionsScene : Scene
 		this.m_currentHeartCharge += this.m_rubbingChargeRate * dt;
 		this.m_barChargeCurrent += this.m_rubbingChargeRate * dt;
 		this.m_fingerGuideDelay = 1f;
-		float y = Mathf.Lerp(1f, 0f, this.m_barChargeCurrent / this.m_barChargeMax);
-		if (this.m_heartBarFilled == 2 && y > 0.3f)
+		float barScaleX = Mathf.Lerp(1f, 0f, this.m_barChargeCurrent / this.m_barChargeMax);
+		if (this.m_heartBarFilled == 2 && barScaleX > 0.3f)
 		{
-			y = 0.3f;
+			barScaleX = 0.3f;
 		}
-		this.m_barMoving.localScale = new Vector3(y, 1f, 1f);
+		this.m_barMoving.localScale = new Vector3(barScaleX, 1f, 1f);
 		this.m_activeHeartToTap.localScale = Vector3.Lerp(this.m_baseHeartScale, this.m_maxHeartScale, this.m_currentHeartCharge / this.m_chargePerHeart);
 		if (this.m_currentHeartCharge >= this.m_chargePerHeart)
 		{
@@ -2657,28 +2657,28 @@ public class InteractionsScene : Scene
 					UtilityLib.SafeSetActive(this.m_textSpace, true);
 					UtilityLib.SafeSetActive(this.m_textSpace.FindChild("continue"), false);
 					UtilityLib.SafeSetActive(this.m_buyButton, false);
-					UIText uIText = null;
-					int num = UnityEngine.Random.Range(0, 3);
-					if (num != 0)
+					UIText speechText = null;
+					int textVariant = UnityEngine.Random.Range(0, 3);
+					if (textVariant != 0)
 					{
-						if (num != 1)
+						if (textVariant != 1)
 						{
-							if (num == 2)
+							if (textVariant == 2)
 							{
-								uIText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
-								uIText.SetText(InteractionsScene.m_smallText3[this.m_senpaiIndex]);
+								speechText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
+								speechText.SetText(InteractionsScene.m_smallText3[this.m_senpaiIndex]);
 							}
 						}
 						else
 						{
-							uIText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
-							uIText.SetText(InteractionsScene.m_smallText2[this.m_senpaiIndex]);
+							speechText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
+							speechText.SetText(InteractionsScene.m_smallText2[this.m_senpaiIndex]);
 						}
 					}
 					else
 					{
-						uIText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
-						uIText.SetText(InteractionsScene.m_smallText1[this.m_senpaiIndex]);
+						speechText = new UIText(this.m_textSpace.FindChild("text"), UIText.AnimType.NONE);
+						speechText.SetText(InteractionsScene.m_smallText1[this.m_senpaiIndex]);
 					}
 				}
 			}
@@ -2746,12 +2746,12 @@ public class InteractionsScene : Scene
 			this.m_buyPopupButton.FindChild("text/text").GetComponent<TextMesh>().text = "0";
 			UtilityLib.SafeSetActive(this.m_rootObj.transform.FindChild("LOWER_LEFT/gem").gameObject, true);
 			UtilityLib.SafeSetActive(this.m_rootObj.transform.FindChild("LOWER_LEFT/coin").gameObject, true);
-			TextMesh textMesh2 = this.m_rootObj.transform.FindChild("LOWER_LEFT/gem/text").GetComponent<TextMesh>();
-			int num = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems, new object[0]), 0, GameParam.MAX_GEMS);
-			textMesh2.text = num.ToString();
-			TextMesh textMesh3 = this.m_rootObj.transform.FindChild("LOWER_LEFT/coin/text").GetComponent<TextMesh>();
-			int num2 = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Coins, new object[0]), 0, GameParam.MAX_COINS);
-			textMesh3.text = num2.ToString();
+			TextMesh gemTextMesh = this.m_rootObj.transform.FindChild("LOWER_LEFT/gem/text").GetComponent<TextMesh>();
+			int gemCount = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems, new object[0]), 0, GameParam.MAX_GEMS);
+			gemTextMesh.text = gemCount.ToString();
+			TextMesh coinTextMesh = this.m_rootObj.transform.FindChild("LOWER_LEFT/coin/text").GetComponent<TextMesh>();
+			int coinCount = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Coins, new object[0]), 0, GameParam.MAX_COINS);
+			coinTextMesh.text = coinCount.ToString();
 			this.m_state = InteractionsScene.State.TUTORIAL_CAFEBUY;
 			if (this.m_cakeButton != null)
 			{
@@ -2762,9 +2762,9 @@ public class InteractionsScene : Scene
 				this.m_cakeToDrag.transform.position = this.m_cakeButtonInitPos;
 			}
 			UtilityLib.SafeSetActive(this.m_heartHeader, false);
-			Vector3 position = this.m_senpaiTransform.transform.FindChild("torso/head").position;
-			position.y += 150f;
-			this.m_headGlow.transform.position = position;
+			Vector3 tutorialGlowPos = this.m_senpaiTransform.transform.FindChild("torso/head").position;
+			tutorialGlowPos.y += 150f;
+			this.m_headGlow.transform.position = tutorialGlowPos;
 			UtilityLib.SafeSetActive(this.m_headGlow, true);
 			break;
 		case InteractionsScene.State.TUTORIAL_CAFEBUY:
@@ -2795,17 +2795,17 @@ public class InteractionsScene : Scene
 			{
 				this.m_uiBuyPopup = UILib.AddDefaultButton(this.m_buyPopupButton, new UIButton.ButtonDelegate(this._OnPressBuy));
 				this.m_uiBuyPopup.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, ResourceLoader.GetResource(SVGAssetID.RedButtonPress));
-				Transform textTrans2 = this.m_buyPopupButton.FindChild("text");
-				MeshRenderer textMesh4 = textTrans2.GetComponent<MeshRenderer>();
+				Transform buyTextTrans = this.m_buyPopupButton.FindChild("text");
+				MeshRenderer buyTextRenderer = buyTextTrans.GetComponent<MeshRenderer>();
 				this.m_uiBuyPopup.HoverOffDeleg = delegate
 				{
-					textTrans2.localPosition = new Vector3(35.2f, 5.02002f, 0f);
-					textMesh4.enabled = true;
+					buyTextTrans.localPosition = new Vector3(35.2f, 5.02002f, 0f);
+					buyTextRenderer.enabled = true;
 				};
 				this.m_uiBuyPopup.HoverOverDeleg = delegate
 				{
-					textTrans2.localPosition = new Vector3(35.2f, -3.48f, 0f);
-					textMesh4.enabled = false;
+					buyTextTrans.localPosition = new Vector3(35.2f, -3.48f, 0f);
+					buyTextRenderer.enabled = false;
 				};
 			}
 			TextMesh labelText = this.m_buyPopup.FindChild("popup/label").GetComponent<TextMesh>();
@@ -2813,10 +2813,10 @@ public class InteractionsScene : Scene
 			{
 				this.m_uiBuyPopup.SetPressedSprite();
 				this.m_uiBuyPopup.IsEnabled = false;
-				Transform transform = this.m_buyPopupButton.FindChild("text");
-				MeshRenderer component = transform.GetComponent<MeshRenderer>();
-				transform.localPosition = new Vector3(35.2f, -3.48f, 0f);
-				component.enabled = false;
+				Transform buyTextTrans = this.m_buyPopupButton.FindChild("text");
+				MeshRenderer buyTextRenderer = buyTextTrans.GetComponent<MeshRenderer>();
+				buyTextTrans.localPosition = new Vector3(35.2f, -3.48f, 0f);
+				buyTextRenderer.enabled = false;
 				UtilityLib.SafeSetActive(this.m_buyTextGroup, false);
 				Debug.Log("HERE");
 				labelText.text = "You do not have enough\ngems to buy this.";
@@ -2860,10 +2860,10 @@ public class InteractionsScene : Scene
 				this.m_cakeToDrag.transform.position = this.m_cakeButtonInitPos;
 			}
 			UtilityLib.SafeSetActive(this.m_heartHeader, false);
-			Vector3 position2 = this.m_senpaiTransform.transform.FindChild("torso/head").position;
-			position2.y += 150f;
-			position2.x += 20f;
-			this.m_headGlow.transform.position = position2;
+			Vector3 glowPos = this.m_senpaiTransform.transform.FindChild("torso/head").position;
+			glowPos.y += 150f;
+			glowPos.x += 20f;
+			this.m_headGlow.transform.position = glowPos;
 			UtilityLib.SafeSetActive(this.m_headGlow, true);
 			break;
 		case InteractionsScene.State.MINIGAME_CAKEDRAG:
