@@ -587,11 +587,11 @@ public class InteractionsScene : Scene
 		if (this.m_rootObj != null)
 		{
 			UILib.AutoPositionOnScreen(this.m_rootObj);
-			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("bg"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
-			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("cover"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
-			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("whiteCover"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
-			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("MIDDLE_CENTER/Complete/cover"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
-			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("MIDDLE_CENTER/Info Popup/bg"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
+			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1f));
+			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("cover"), new Vector3(Screen.width, Screen.height, 1f));
+			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("whiteCover"), new Vector3(Screen.width, Screen.height, 1f));
+			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("MIDDLE_CENTER/Complete/cover"), new Vector3(Screen.width, Screen.height, 1f));
+			UtilityLib.SetLossyScale(this.m_rootObj.transform.FindChild("MIDDLE_CENTER/Info Popup/bg"), new Vector3(Screen.width, Screen.height, 1f));
 			Transform textRoot = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/text_root");
 			this.m_makeDokiText = this.m_rootObj.transform.FindChild("UPPER_CENTER/MakeDokiDoki").gameObject;
 			this.m_blushText = this.m_rootObj.transform.FindChild("UPPER_CENTER/Blush").gameObject;
@@ -641,10 +641,10 @@ public class InteractionsScene : Scene
 			this.m_barChargeTarget = 25f;
 			if (this.m_heartBarFilled > 0 && this.m_heartBarFilled < 3 && filledHearts < 7)
 			{
-				this.m_barChargeCurrent = (float)(this.m_heartBarFilled * 25);
-				this.m_barChargeTarget = (float)((this.m_heartBarFilled + 1) * 25);
+				this.m_barChargeCurrent = this.m_heartBarFilled * 25;
+				this.m_barChargeTarget = (this.m_heartBarFilled + 1) * 25;
 				UtilityLib.SafeSetActive(this.m_rootObj.transform.FindChild("UPPER_CENTER/header/bar/bar_inner"), false);
-				float filledSegments = (float)this.m_heartBarFilled;
+				float filledSegments = this.m_heartBarFilled;
 				this.m_barMoving.localScale = new Vector3(this.m_barMoving.localScale.x - this.m_barMoving.localScale.x * (filledSegments / 3f), 1.015f, 1f);
 				if (this.m_heartBarFilled == 2)
 				{
@@ -664,12 +664,12 @@ public class InteractionsScene : Scene
 			buyButton.SetAnimation(UIButton.HoverAnimTypes.SPRITE_SWAP, null, buyPressedSprite);
 			this.m_buyPopup = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/Popup");
 			UILib.AutoPositionOnScreen(this.m_buyPopup);
-			UtilityLib.SetLossyScale(this.m_buyPopup.transform.FindChild("bg"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
+			UtilityLib.SetLossyScale(this.m_buyPopup.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1f));
 			this.m_buyPopup.transform.FindChild("bg").position = Vector3.zero;
 			this.m_infoButton = UILib.AddDefaultButton(this.m_buyPopup.FindChild("info button"), new UIButton.ButtonDelegate(this._OnCakeInfoPress));
 			this.m_infoPopup = this.m_rootObj.transform.FindChild("MIDDLE_CENTER/Info Popup");
 			UILib.AddDefaultButton(this.m_infoPopup.FindChild("ok button"), new UIButton.ButtonDelegate(this._OnPressInfoOK));
-			UtilityLib.SetLossyScale(this.m_infoPopup.transform.FindChild("bg"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
+			UtilityLib.SetLossyScale(this.m_infoPopup.transform.FindChild("bg"), new Vector3(Screen.width, Screen.height, 1f));
 			this.m_infoPopup.transform.FindChild("bg").position = Vector3.zero;
 			if (this.m_infoPopup != null && this.m_infoText == null)
 			{
@@ -1771,7 +1771,7 @@ public class InteractionsScene : Scene
 			if (this.m_state == InteractionsScene.State.TUTORIAL_EATINGDONE)
 			{
 				UtilityLib.SafeSetActive(this.m_tutorialComplete, true);
-				UtilityLib.SetLossyScale(this.m_tutorialComplete.FindChild("cover"), new Vector3((float)Screen.width, (float)Screen.height, 1f));
+				UtilityLib.SetLossyScale(this.m_tutorialComplete.FindChild("cover"), new Vector3(Screen.width, Screen.height, 1f));
 				this.m_tutorialComplete.FindChild("cover").position = Vector3.zero;
 				this.m_state = InteractionsScene.State.TUTORIAL_FINISH;
 			}
@@ -2069,7 +2069,7 @@ public class InteractionsScene : Scene
 					float upperMaxXRatio = 0.5859375f;
 					float upperMinXRatio = 0.1953125f;
 					float upperMaxYRatio = 0.4621479f;
-					if (this.m_touch.position.y < lowerMaxYRatio * (float)Screen.height && this.m_touch.position.x < lowerMaxXRatio * (float)Screen.width && this.m_touch.position.x > lowerMinXRatio * (float)Screen.width)
+					if (this.m_touch.position.y < lowerMaxYRatio * Screen.height && this.m_touch.position.x < lowerMaxXRatio * Screen.width && this.m_touch.position.x > lowerMinXRatio * Screen.width)
 					{
 						if (this.m_barChargeCurrent == 0f)
 						{
@@ -2095,7 +2095,7 @@ public class InteractionsScene : Scene
 							UtilityLib.SafeSetActive(this.m_fingerGuide, false);
 						}
 					}
-					else if (this.m_touch.position.y < upperMaxYRatio * (float)Screen.height && this.m_touch.position.x < upperMaxXRatio * (float)Screen.width && this.m_touch.position.x > upperMinXRatio * (float)Screen.width)
+					else if (this.m_touch.position.y < upperMaxYRatio * Screen.height && this.m_touch.position.x < upperMaxXRatio * Screen.width && this.m_touch.position.x > upperMinXRatio * Screen.width)
 					{
 						if (this.m_barChargeCurrent == 0f)
 						{
