@@ -705,11 +705,11 @@ public class InteractionsScene : Scene
 		}
 		if (GameManager.Instance == null)
 		{
-			UtilityLib.CreateManager<GameManager>(this, new object[0]);
+			UtilityLib.CreateManager<GameManager>(this);
 		}
 		if (CharacterManager.Instance == null)
 		{
-			UtilityLib.CreateManager<CharacterManager>(this, new object[0]);
+			UtilityLib.CreateManager<CharacterManager>(this);
 		}
 		PrefabID prefabId = CharacterManager.Instance.GetCharacterFromIndex(this.m_senpaiIndex).CharacterOutfitList[0];
 		GameObject senpaiObj = ResourceLoader.GetResource(prefabId, true);
@@ -2747,10 +2747,10 @@ public class InteractionsScene : Scene
 			UtilityLib.SafeSetActive(this.m_rootObj.transform.FindChild("LOWER_LEFT/gem").gameObject, true);
 			UtilityLib.SafeSetActive(this.m_rootObj.transform.FindChild("LOWER_LEFT/coin").gameObject, true);
 			TextMesh gemTextMesh = this.m_rootObj.transform.FindChild("LOWER_LEFT/gem/text").GetComponent<TextMesh>();
-			int gemCount = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems, new object[0]), 0, GameParam.MAX_GEMS);
+			int gemCount = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems), 0, GameParam.MAX_GEMS);
 			gemTextMesh.text = gemCount.ToString();
 			TextMesh coinTextMesh = this.m_rootObj.transform.FindChild("LOWER_LEFT/coin/text").GetComponent<TextMesh>();
-			int coinCount = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Coins, new object[0]), 0, GameParam.MAX_COINS);
+			int coinCount = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Coins), 0, GameParam.MAX_COINS);
 			coinTextMesh.text = coinCount.ToString();
 			this.m_state = InteractionsScene.State.TUTORIAL_CAFEBUY;
 			if (this.m_cakeButton != null)
@@ -2809,7 +2809,7 @@ public class InteractionsScene : Scene
 				};
 			}
 			TextMesh labelText = this.m_buyPopup.FindChild("popup/label").GetComponent<TextMesh>();
-			if ((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems, new object[0]) < 80)
+			if ((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems) < 80)
 			{
 				this.m_uiBuyPopup.SetPressedSprite();
 				this.m_uiBuyPopup.IsEnabled = false;
@@ -2848,8 +2848,8 @@ public class InteractionsScene : Scene
 			this.m_buyPopupButton.FindChild("text/text").GetComponent<TextMesh>().text = "80";
 			UtilityLib.SafeSetActive(this.m_rootObj.transform.FindChild("LOWER_LEFT/gem").gameObject, true);
 			UtilityLib.SafeSetActive(this.m_rootObj.transform.FindChild("LOWER_LEFT/coin").gameObject, true);
-			this.m_rootObj.transform.FindChild("LOWER_LEFT/gem/text").GetComponent<TextMesh>().text = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems, new object[0]), 0, GameParam.MAX_GEMS).ToString();
-			this.m_rootObj.transform.FindChild("LOWER_LEFT/coin/text").GetComponent<TextMesh>().text = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Coins, new object[0]), 0, GameParam.MAX_COINS).ToString();
+			this.m_rootObj.transform.FindChild("LOWER_LEFT/gem/text").GetComponent<TextMesh>().text = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems), 0, GameParam.MAX_GEMS).ToString();
+			this.m_rootObj.transform.FindChild("LOWER_LEFT/coin/text").GetComponent<TextMesh>().text = Mathf.Clamp((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Coins), 0, GameParam.MAX_COINS).ToString();
 			this.m_state = InteractionsScene.State.MINIGAME_CAKEDRAG;
 			if (this.m_cakeButton != null)
 			{
@@ -2867,7 +2867,7 @@ public class InteractionsScene : Scene
 			UtilityLib.SafeSetActive(this.m_headGlow, true);
 			break;
 		case InteractionsScene.State.MINIGAME_CAKEDRAG:
-			if ((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems, new object[0]) >= 80)
+			if ((int)(SecureInt)DataManager.Instance.Get(DataManager.DataID.Gems) >= 80)
 			{
 				SoundManager.Instance.PlaySFX(SoundManager.SfxID.Buy);
 				DataManager.Instance.SetSenpaiInteractionCafe(this.m_senpaiIndex, true);
